@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares nothing itself. All behaviour comes from EwpBasic.
+/// </summary>
+public class CoopEnemyWeapon : EwpBasic {
+}

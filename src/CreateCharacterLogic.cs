@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CreateCharacterLogic : MonoBehaviour {
+
+    /// <summary>
+    /// The selected class, shared across scripts. It starts at SWORD and SwitchCharacterBtn steps
+    /// through it.
+    /// </summary>
+    public static CharacterClassType CurrentCharacterType = CharacterClassType.SWORD;
+}
