@@ -24,7 +24,7 @@ public class CreateCharacterConfirmBtn : MonoBehaviour
 			else if(CreateCharacterLogic.CurrentCharacterType !=CharacterClassType.TAOIST   )
             {
 				// The config is looked up by the lower-cased enum name, so config keys must match
-				// it, e.g. SWORD looks up "sword".
+				// it, e.g. WARRIOR looks up "warrior".
 				string character_class_id = ModelCharacter.AllCharacterConfigs[CreateCharacterLogic.CurrentCharacterType.ToString().ToLower()]["id"].str;
 
                 MonoSingleton<ServerHelper>.Instance.CreateNewCharacter(

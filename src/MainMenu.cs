@@ -57,7 +57,7 @@ public class MainMenu : MonoBehaviour {
 			
 			//error
 			if (error != null) {
-				Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, Localization.Get("Connection to server failed"), delegate {
+				Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), delegate {
 					Global.nextScene = "MainMenu";
 					// Retrying reloads the main menu through the loading screen.
 					Application.LoadLevelAsync("Loading");

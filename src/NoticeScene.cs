@@ -27,7 +27,7 @@ public class NoticeScene : MonoSingleton<NoticeScene>
                 if (error != null)
                 {
                     Messenger.Broadcast<string, System.Action>(
-                        Constants.NOTIFICATION_SHOW_ALERT_NOTICE,
+                        Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK,
                         Localization.Get("Connection to server failed"),
                         () => { Global.nextScene = "MainMenu"; Application.LoadLevelAsync("Loading"); });
                     return;

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EngagementScene : MonoSingleton<EngagementScene>
+{
+    public void RefreshAttackTurnAndRank() { }
+    public void StartArenaGame(string opponentID) { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ForcePanel : MonoSingleton<ForcePanel>
+{
+    public void SetItemForce(GameObject slot) { }
+}

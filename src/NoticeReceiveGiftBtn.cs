@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NoticeReceiveGiftBtn : MonoBehaviour
+{
+    public string giftID;
+}

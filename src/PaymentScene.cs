@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PaymentScene : MonoSingleton<PaymentScene>
+{
+    public void DisplayItems() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerCheckInfoRoot : MonoSingleton<PlayerCheckInfoRoot>
+{
+    public void Enable() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuestBtn : MonoBehaviour
+{
+    public void PanelExit() { }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// One of the stage's skill buttons; m_Index is its equipped slot.
+/// </summary>
+public class SkillButton : MonoBehaviour
+{
+    public int m_Index;
+    public UISprite m_Sprite;
+    public UITweener m_Tween;
+
+    void OnClick()
+    {
+        MonoSingleton<PlayerSkillController>.Instance.UseSkill(m_Index);
+    }
+}
