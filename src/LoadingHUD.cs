@@ -1,11 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// The loading message shown while the config files are checked and downloaded.
+/// The message panel shown while the config files are checked and downloaded.
 /// </summary>
 public class LoadingHUD : MonoBehaviour
 {
-    public void showHUD() { }
-    public void hideHUD() { }
-    public void setText(string text) { }
+    public GameObject m_Panel;
+    public UILabel m_Label;
+
+    public void showHUD()
+    {
+        m_Panel.SetActive(true);
+    }
+
+    public void hideHUD()
+    {
+        m_Panel.SetActive(false);
+    }
+
+    public void setText(string text)
+    {
+        m_Label.text = text;
+    }
 }

@@ -140,7 +140,7 @@ namespace UnityEngine
                 if (mb.m_Started && mb.enabled && !mb.m_Destroyed && mb.gameObject.IsLive) Messaging.Invoke(mb, method, null);
         }
 
-        internal static IEnumerable<GameObject> AllLiveObjects()
+        public static IEnumerable<GameObject> AllLiveObjects()
         {
             List<GameObject> r = new List<GameObject>();
             foreach (GameObject root in Roots.ToArray()) Collect(root, r);

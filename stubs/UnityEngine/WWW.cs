@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's WWW and WWWForm. There is no network here: a request is handed,
-// on the next frame, to the in-process server that the host or a test plugged into WWW.Server; with
+// a frame later, to the in-process server that the host or a test plugged into WWW.Server; with
 // none plugged in, or for an address the server does not answer, the request ends with an error.
 // Own code, written from what the game's scripts call.
 using System;
@@ -27,6 +27,7 @@ namespace UnityEngine
         public readonly string url;
         readonly Dictionary<string, string> form;
         byte[] m_Bytes = new byte[0];
+        readonly int createdFrame = Time.frameCount;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
@@ -47,6 +48,7 @@ namespace UnityEngine
         {
             foreach (WWW w in pending.ToArray())
             {
+                if (Time.frameCount < w.createdFrame + 2) continue;
                 pending.Remove(w);
                 w.Complete();
             }
