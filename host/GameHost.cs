@@ -24,8 +24,10 @@ namespace Host
         public static string Boot(string persistentDataPath = null, GameServer server = null, bool serverOn = true)
         {
             Engine.Reset();
-            // A new start in the same process: a loading screen the last start left waiting is gone.
+            // A new start in the same process: no account yet, and no loading screen left waiting.
             typeof(LoadingScene).GetField("oneTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(Account).GetField("instanceAccount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Account.TimeDiff = double.NaN;
             if (persistentDataPath != null)
             {
                 System.IO.Directory.CreateDirectory(persistentDataPath);
@@ -113,6 +115,8 @@ namespace Host
                 case "click": Click(arg); RunUntilIdle(0.1f); break;
                 case "type":
                     int space = arg.IndexOf(' ');
+                    // A path may hold spaces ("UI Root/..."): the text starts after the first prefix naming an object.
+                    while (space >= 0 && GameObject.Find(arg.Substring(0, space)) == null) space = arg.IndexOf(' ', space + 1);
                     string path = space < 0 ? arg : arg.Substring(0, space);
                     GameObject field = GameObject.Find(path);
                     if (field == null || field.GetComponent<UIInput>() == null) output.AppendLine("no input at " + path);

@@ -74,8 +74,21 @@ public abstract class Character : MonoBehaviour
         get { return m_Invulnerable > 0 || m_CState == CharState.Dead; }
     }
 
+    /// <summary>
+    /// The parts are cached before _Awake, so a subclass may read them before calling base._Awake.
+    /// </summary>
     void Awake()
     {
+        m_Transform = transform;
+        m_Animation = animation;
+        m_Audio = audio;
+        m_Collider = collider;
+        m_Motor = GetComponent<MovementMotor>();
+        if (m_Motor != null)
+        {
+            m_Motor.m_Rigidbody = rigidbody;
+            m_Motor.Reset();
+        }
         _Awake();
     }
 
@@ -96,16 +109,6 @@ public abstract class Character : MonoBehaviour
 
     protected virtual void _Awake()
     {
-        m_Transform = transform;
-        m_Animation = animation;
-        m_Audio = audio;
-        m_Collider = collider;
-        m_Motor = GetComponent<MovementMotor>();
-        if (m_Motor != null)
-        {
-            m_Motor.m_Rigidbody = rigidbody;
-            m_Motor.Reset();
-        }
     }
 
     protected virtual void _Start()

@@ -9,7 +9,7 @@ public static class Global
     /// <summary>
     /// The environment scene a story stage is loaded on top of.
     /// </summary>
-    public static string sceneEnvironment = string.Empty;
+    public static string sceneEnvironment = "Environment";
     /// <summary>
     /// Set by the scene that Loading leads to once its data has arrived; Loading then goes away.
     /// </summary>

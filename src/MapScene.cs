@@ -51,7 +51,7 @@ public class MapScene : MonoSingleton<MapScene>
                     string.Format(Localization.Get("rate string"), 15),
                     () =>
                     {
-                        Application.OpenURL("https://play.google.com/store/apps/details?id=com.elrelio.game.hellgate");
+                        Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.game");
                         MonoSingleton<ServerHelper>.Instance.RateReward(
                             (responseJSON, error) =>
                             {

@@ -1,6 +1,51 @@
 using UnityEngine;
 
+/// <summary>
+/// The payment screen: lists the packs the server offers for Global.PaymentState, each named by
+/// its price (Constants.DICT_GEM_PACK_MAPPING). Loading goes away once the list has arrived.
+/// </summary>
 public class PaymentScene : MonoSingleton<PaymentScene>
 {
-    public void DisplayItems() { }
+    public UIGrid m_Grid;
+    public GameObject m_ItemPrefab;
+
+    void Start()
+    {
+        DisplayItems();
+    }
+
+    /// <summary>
+    /// Asks the server for the packs of the current payment state and lists them again.
+    /// </summary>
+    public void DisplayItems()
+    {
+        MonoSingleton<ServerHelper>.Instance.Post("payment/items", (JSONObject requestJSON, string error) =>
+        {
+            if (error != null)
+            {
+                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), DisplayItems);
+                return;
+            }
+            Global.DestroyLoadingImmediate = true;
+            if (requestJSON["status"].str != "success")
+            {
+                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+                return;
+            }
+            foreach (Transform old in m_Grid.transform)
+            {
+                old.gameObject.SetActive(false);
+                Destroy(old.gameObject);
+            }
+            int index = 0;
+            foreach (JSONObject pack in requestJSON["items"].list)
+            {
+                GameObject row = NGUITools.AddChild(m_Grid.gameObject, m_ItemPrefab);
+                row.name = "Item" + index++;
+                string price = ((int)pack["price"].f).ToString();
+                row.GetComponent<UILabel>().text = string.Format(Localization.Get("Payment Item"), Constants.DICT_GEM_PACK_MAPPING[price], price, (int)pack["gem"].f);
+            }
+            m_Grid.repositionNow = true;
+        }, null, "state", Global.PaymentState);
+    }
 }

@@ -172,6 +172,10 @@ public class Player : Character
     protected override void _Start()
     {
         base._Start();
+        if (m_CharType == CharType.Opponent)
+        {
+            TargetTag = "Player";
+        }
         LoadPassive();
         LoadWeapon();
         LoadAvatar();
@@ -286,7 +290,6 @@ public class Player : Character
         else if (m_AState == AtkState.PostAtk && !m_Animation.IsPlaying("post-atk"))
         {
             m_AState = AtkState.NotAtk;
-            AtkOrder = 1;
         }
     }
 
@@ -305,7 +308,9 @@ public class Player : Character
                 m_Animation.PlayQueued("attack-" + AtkOrder);
                 break;
             case AtkState.PostAtk:
+                // The combo's finish: the next combo starts again from the first swing.
                 m_AState = AtkState.PostAtk;
+                AtkOrder = 1;
                 DoAction("post-atk", WrapMode.Once, false);
                 break;
             case AtkState.NotAtk:

@@ -105,6 +105,8 @@ public class PlayerSkillSystem : MonoBehaviour
             return null;
         }
         GameObject effect = (GameObject)Instantiate(prefab);
+        // Named as the prefab: a hit box's name carries its effect, e.g. "Stun 1".
+        effect.name = prefab.name;
         effect.transform.parent = m_Player.transform;
         effect.transform.localPosition = Vector3.zero;
         effect.transform.localRotation = Quaternion.identity;

@@ -2,13 +2,99 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Quest progress and statistics shared by every scene.
+/// Quest progress shared by every scene: loads the quests and daily quests from the server, finds
+/// the quests in progress that an action counts toward, counts kills, and tells the player (a label
+/// shown for a few seconds) when a quest is done.
 /// </summary>
 public class QuestSystem : MonoSingleton<QuestSystem>
 {
-    public ArrayList GameStatistic(QuestType type, string target) { return new ArrayList(); }
-    public void UpdateQuestProgress(string questID, int value, System.Action onDone = null) { }
-    public void UpdateKillQuestProgress(QuestType type, string target) { }
-    public void RefeshQuestState() { }
-    public void NewQuestAchieve(string questName) { }
+    UILabel m_Achieved;
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        m_Achieved = NGUITools.AddChild(gameObject).AddComponent<UILabel>();
+        m_Achieved.name = "Achieved";
+    }
+
+    public void RefeshQuestState()
+    {
+        MonoSingleton<ServerHelper>.Instance.Post("quest/list", (JSONObject requestJSON, string error) =>
+        {
+            if (error != null)
+            {
+                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), RefeshQuestState);
+                return;
+            }
+            if (requestJSON["status"].str != "success")
+            {
+                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
+                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+                return;
+            }
+            ModelQuest.PopulateQuests(requestJSON["quests"]);
+            ModelDailyQuest.PopulateDailyQuests(requestJSON["daily_quests"]);
+        }, null, "character_id", Account.Instance.CurrentCharacter.CharacterID);
+    }
+
+    /// <summary>
+    /// The quests in progress of a type, as Quest copies; an empty target matches every target.
+    /// </summary>
+    public ArrayList GameStatistic(QuestType type, string target)
+    {
+        ArrayList statistic = new ArrayList();
+        foreach (Quest q in ModelQuest.Quests)
+        {
+            if (q.State == QuestState.Inprogress && q.Type == type && (target == string.Empty || q.Target == target))
+                statistic.Add(q);
+        }
+        return statistic;
+    }
+
+    /// <summary>
+    /// Sets the progress the server reported (a total, not an increment) on the quest or daily quest
+    /// with this id; a quest that reaches its unit completes.
+    /// </summary>
+    public void UpdateQuestProgress(string questID, int value, System.Action onDone = null)
+    {
+        for (int i = 0; i < ModelQuest.Quests.Count; i++)
+        {
+            Quest q = ModelQuest.Quests[i];
+            if (q.ID != questID || q.State != QuestState.Inprogress) continue;
+            q.Progress = value;
+            ModelQuest.Quests[i] = q;
+        }
+        ModelDailyQuest.UpdateQuestProgress(questID, value);
+        if (onDone != null) onDone();
+    }
+
+    /// <summary>
+    /// One kill of the target for each matching quest in progress (tempProgress keeps the kills not
+    /// yet reported to the server) and each daily quest under way on that target.
+    /// </summary>
+    public void UpdateKillQuestProgress(QuestType type, string target)
+    {
+        foreach (Quest match in GameStatistic(type, target))
+        {
+            int i = ModelQuest.Quests.FindIndex(q => q.ID == match.ID);
+            Quest quest = ModelQuest.Quests[i];
+            quest.tempProgress++;
+            quest.Progress = quest.Progress + 1;
+            ModelQuest.Quests[i] = quest;
+        }
+        foreach (DailyQuest dq in ModelDailyQuest.GameStatistic(target))
+            ModelDailyQuest.UpdateQuestProgress(dq.ID, dq.Progress + 1);
+    }
+
+    public void NewQuestAchieve(string questName)
+    {
+        m_Achieved.text = string.Format(Localization.Get("Quest completed"), questName);
+        CancelInvoke("HideAchieve");
+        Invoke("HideAchieve", 3f);
+    }
+
+    void HideAchieve()
+    {
+        m_Achieved.text = string.Empty;
+    }
 }

@@ -91,7 +91,7 @@ public partial class GameServer
         return new WWWResponse(200, answer.ToString());
     }
 
-    /// <summary>The config list with each file's MD5, and the config files themselves.</summary>
+    /// <summary>The config list with each file's MD5, the config files themselves and the main menu banner (banner.jpg).</summary>
     WWWResponse Get(string path)
     {
         if (path == "_config_files")
@@ -112,7 +112,7 @@ public partial class GameServer
             return new WWWResponse(200, answer.ToString());
         }
         foreach (JSONObject file in Settings["files"].list)
-            if (file.str == path && File.Exists(Path.Combine(DataFolder, path)))
+            if ((file.str == path || path == "banner.jpg") && File.Exists(Path.Combine(DataFolder, path)))
                 return new WWWResponse { Body = File.ReadAllBytes(Path.Combine(DataFolder, path)) };
         return new WWWResponse(404, "Not Found");
     }

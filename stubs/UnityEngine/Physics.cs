@@ -73,7 +73,14 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale))); }
+            get
+            {
+                // The world box around the turned box: each world axis takes the share of every side.
+                Vector3 e = Abs(Vector3.Scale(size, transform.lossyScale)) * 0.5f;
+                Quaternion q = transform.rotation;
+                Vector3 x = Abs(q * new Vector3(e.x, 0, 0)), y = Abs(q * new Vector3(0, e.y, 0)), z = Abs(q * new Vector3(0, 0, e.z));
+                return new Bounds(transform.TransformPoint(center), (x + y + z) * 2);
+            }
         }
         internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
     }
