@@ -11,7 +11,8 @@ namespace Host
     /// </summary>
     public static partial class Scenes
     {
-        public static readonly string[] Stages = { "Game-Tutorial", "Game-Forest", "Game-Dote", "Game-Buca", "Game-Cerberus", "Game-Escort" };
+        // Game-Escort, with its carriage, is registered in Scenes.Boss.
+        public static readonly string[] Stages = { "Game-Tutorial", "Game-Forest", "Game-Dote", "Game-Buca", "Game-Cerberus" };
 
         static void RegisterStage()
         {
@@ -53,6 +54,7 @@ namespace Host
             {
                 BossHpBar bar = Go("BossAvatar").Add<BossHpBar>();
                 bar.m_Progress = bar.gameObject.Add<UIProgressBar>();
+                bar.m_Progress.value = 1;
                 bar.m_Avatar = Sprite(bar.gameObject, "Avatar");
                 bar.m_Name = Label(bar.gameObject, "Name");
                 bar.gameObject.Add<TweenPosition>();
@@ -180,17 +182,20 @@ namespace Host
             arrow.m_Arrow.SetActive(false);
         }
 
-        /// <summary>A hero of a class: body, animations, controller, skills, weapon or orbs, effects, sounds.</summary>
-        static GameObject Hero(CharacterClassType charClass)
+        /// <summary>
+        /// A hero of a class: body, animations, controller, skills, weapon or orbs, effects, sounds.
+        /// An ally's kind (an AllyPlayer) takes the place of Player, without the player's controller.
+        /// </summary>
+        static GameObject Hero(CharacterClassType charClass, Type ally = null)
         {
             GameObject go = Go(charClass.ToString());
             go.tag = "Player";
-            Player player = go.Add<Player>();
+            Player player = (Player)go.AddComponent(ally ?? typeof(Player));
             player.CharClass = charClass;
             Body(go);
             Clips(go, "idle", 1, "walk", 1, "run", 0.8, "dash", 0.4, "break", 0.6, "die", 1.2, "post-atk", 0.4,
                 "pre-atk-1", 0.2, "attack-1", 0.3, "pre-atk-2", 0.2, "attack-2", 0.3, "pre-atk-3", 0.2, "attack-3", 0.4);
-            go.Add<PlayerController>().m_Player = player;
+            if (ally == null) go.Add<PlayerController>().m_Player = player;
             go.Add<PlayerSkillSystem>().m_Player = player;
             go.Add<AIChaos>().m_Player = player;
             player.Slide = Particles(go, "Slide");

@@ -75,6 +75,7 @@ public class Carriage : MonoBehaviour
 
     public void Revive()
     {
+        m_IsDie = false;
         Messenger.Broadcast<CarriageState>("carriage state changer", CarriageState.Walk);
         m_CurrentHP = ModelScene.Scene.CarriageHP;
     }
@@ -99,7 +100,7 @@ public class Carriage : MonoBehaviour
 	
 	private void OnStateChanged(CarriageState pState)
 	{
-		// Win and death are final; later state messages are ignored.
+		// Win and death (until Revive) are final; later state messages are ignored.
 		if (m_IsDie || m_IsWon)
 			return;
 		// String-started coroutines are stopped by name so only one state loop runs at a time.

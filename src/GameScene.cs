@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Owns a stage scene: spawns the hero, runs a story stage's waves (ModelScene.Scene for
 /// m_SceneName), counts the enemies, and watches the game state: the hero's death loses, the last
-/// wave cleared wins, and either shows its screen. Pause stops time.
+/// wave cleared (in the arena, the opponent's death) wins, and either shows its screen. Pause
+/// stops time.
 /// </summary>
 public class GameScene : MonoSingleton<GameScene>
 {
@@ -26,6 +27,7 @@ public class GameScene : MonoSingleton<GameScene>
     [HideInInspector] public int m_CurNumberEnemy;
 
     Player m_Player;
+    Player m_Opponent;
     GameState m_ShownState = GameState.Running;
 
     public Player getPlayer { get { return m_Player; } }
@@ -45,6 +47,10 @@ public class GameScene : MonoSingleton<GameScene>
         m_Player.m_HpBar = m_PlayerHpBar;
         m_Player.m_MpBar = m_PlayerMpBar;
         Global.m_Players.Add(m_Player);
+        if (Mode == GameMode.Arena)
+        {
+            SpawnOpponent();
+        }
     }
 
     /// <summary>
@@ -58,6 +64,32 @@ public class GameScene : MonoSingleton<GameScene>
         Player player = hero.GetComponent<Player>();
         player.CType = type;
         return player;
+    }
+
+    /// <summary>
+    /// The arena opponent: ModelOpponent's hero (tagged as the hero's target), driven by
+    /// AIController against the hero, with a bar over its head. Both heroes take each other's
+    /// weapons and skills through a PlayerTrigger.
+    /// </summary>
+    void SpawnOpponent()
+    {
+        m_Opponent = SpawnHero(ModelOpponent.Instance.Opponent.ClassType, m_PlayerStart + Vector3.forward * 8, CharType.Opponent);
+        m_Opponent.name = ModelOpponent.Instance.Opponent.Name;
+        m_Opponent.tag = "Enemy";
+        m_Opponent.GetComponent<PlayerController>().enabled = false;
+        AIController ai = m_Opponent.gameObject.AddComponent<AIController>();
+        ai.m_AI = m_Opponent;
+        ai.m_Skills = m_Opponent.GetComponent<PlayerSkillSystem>();
+        ai.m_Target = m_Player;
+        EnemyHealthBar bar = PoolManager.Spawn(m_EHBar).GetComponent<EnemyHealthBar>();
+        bar.Enemy = m_Opponent.m_HeadPos;
+        bar.SetParent(MonoSingleton<DamageLabelSystem>.Instance.m_Container);
+        m_Opponent.m_HpBar = bar;
+        foreach (Player hero in new Player[] { m_Player, m_Opponent })
+        {
+            hero.gameObject.AddComponent<PlayerTrigger>().m_Player = hero;
+        }
+        Global.m_Enemies.Add(m_Opponent);
     }
 
     IEnumerator Start()
@@ -77,6 +109,10 @@ public class GameScene : MonoSingleton<GameScene>
         {
             State = GameState.Lose;
         }
+        if (State == GameState.Running && m_Opponent != null && m_Opponent.CState == CharState.Dead)
+        {
+            State = GameState.Win;
+        }
         if (State == m_ShownState)
         {
             return;
@@ -89,6 +125,12 @@ public class GameScene : MonoSingleton<GameScene>
                 break;
             case GameState.Lose:
                 SendToAll("OnPauseGame");
+                if (Mode == GameMode.Arena)
+                {
+                    // A lost fight is reported too; the report shows the screen.
+                    MonoSingleton<RewardSystem>.Instance.Finish();
+                    break;
+                }
                 m_LoseScreen.SetActive(true);
                 break;
             case GameState.Running:
@@ -100,7 +142,8 @@ public class GameScene : MonoSingleton<GameScene>
 
     /// <summary>
     /// Spawns each wave, keeping at most MaxEnemyAtTime alive, and moves on once it is cleared;
-    /// clearing the last wave wins. A boss wave is won by its last boss instead.
+    /// clearing the last wave wins. A boss wave is won by its last boss instead, the escort stage by
+    /// its carriage.
     /// </summary>
     IEnumerator RunWaves()
     {
@@ -126,7 +169,9 @@ public class GameScene : MonoSingleton<GameScene>
             }
             if (scene.IsFinalWave())
             {
-                State = GameState.Win;
+                // On the escort stage only the carriage at the finish wins.
+                if (m_Carriage == null)
+                    State = GameState.Win;
                 yield break;
             }
             yield return new WaitForSeconds(scene.WaveDelay + Random.Range(wave.TimeDelayMin, wave.TimeDelayMax));

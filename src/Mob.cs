@@ -6,6 +6,18 @@ using UnityEngine;
 /// </summary>
 public abstract class Mob : Enemy
 {
+    /// <summary>
+    /// On the escort stage the target is the carriage while it is nearer than the hero.
+    /// </summary>
+    bool m_AtCarriage;
+
+    Vector3 TargetPoint { get { return m_AtCarriage ? carriageComp.transform.position : PlayerComp.CurrentPosition; } }
+
+    /// <summary>
+    /// How far a swing reaches: the range, plus the carriage's half size when aimed at it.
+    /// </summary>
+    float Reach { get { return GetSetting().Range + (m_AtCarriage ? carriageComp.GetDistanceToBound() : 0); } }
+
     protected override void _Awake()
     {
         base._Awake();
@@ -38,7 +50,8 @@ public abstract class Mob : Enemy
     {
         if (m_Player != null && m_CState != CharState.Dead && PlayerComp.CState != CharState.Dead)
         {
-            DistanceToTPos = GetDistance(PlayerComp.CurrentPosition);
+            m_AtCarriage = carriageComp != null && GetDistance(carriageComp.transform.position) < GetDistance(PlayerComp.CurrentPosition);
+            DistanceToTPos = GetDistance(TargetPoint);
             if (m_CState != CharState.GetHit)
             {
                 if (EnableAttack)
@@ -76,7 +89,7 @@ public abstract class Mob : Enemy
 
     protected override void Targeting()
     {
-        TargetPosition = PlayerComp.CurrentPosition;
+        TargetPosition = TargetPoint;
         m_TargetPosition.y = CurrentPosition.y;
         CurrentDirection = (TargetPosition - CurrentPosition).normalized;
         ControlMove();
@@ -97,13 +110,13 @@ public abstract class Mob : Enemy
     public override void CheckAttackState()
     {
         bool isFound = false;
-        if (DistanceToTPos <= GetSetting().Range * GetSetting().Range)
+        if (DistanceToTPos <= Reach * Reach)
         {
-            float angle = Vector3.Angle(PlayerComp.CurrentPosition - CurrentPosition, m_Transform.forward);
+            float angle = Vector3.Angle(TargetPoint - CurrentPosition, m_Transform.forward);
             if (angle < 90f || m_CState == CharState.Attack)
             {
-                m_Transform.LookAtTarget(PlayerComp.CurrentPosition);
-                TargetPosition = PlayerComp.CurrentPosition;
+                m_Transform.LookAtTarget(TargetPoint);
+                TargetPosition = TargetPoint;
                 CurrentDirection = (TargetPosition - CurrentPosition).normalized;
                 SetState(CharState.Attack);
                 isFound = true;
@@ -113,6 +126,34 @@ public abstract class Mob : Enemy
         {
             SetState(CharState.Idle);
             DoAction("idle", WrapMode.Loop, true);
+        }
+    }
+
+    /// <summary>
+    /// A swing at the carriage lands on it when it is still within reach.
+    /// </summary>
+    protected override void DealDamage()
+    {
+        base.DealDamage();
+        if (m_AtCarriage && DistanceToTPos <= Reach * Reach)
+        {
+            DealDamage("Carriage");
+        }
+    }
+
+    /// <summary>
+    /// A blow on the carriage hurts it and freezes it for a while.
+    /// </summary>
+    public override void DealDamage(string objTag)
+    {
+        if (objTag != "Carriage")
+        {
+            base.DealDamage(objTag);
+        }
+        else if (carriageComp != null)
+        {
+            carriageComp.ApplyDamage(CalculateDamage());
+            Messenger.Broadcast<CarriageState>("carriage state changer", CarriageState.Hit);
         }
     }
 

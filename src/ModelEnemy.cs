@@ -185,8 +185,9 @@ public class ModelEnemy {
 				newEnemyLvN.Dodge = enemyLvN ["dodge"].f;
 				newEnemyLvN.Break = enemyLvN ["break"].f;
 				newEnemyLvN.UnBreak = enemyLvN ["unbreak"].f;
-				// Requested levels carry no experience; only level 1 keeps the configured value.
-				newEnemyLvN.EXP = 0;
+				// Requested levels carry no experience; only level 1 keeps the configured value, also
+				// when it is the level requested.
+				newEnemyLvN.EXP = lv == 1 ? newEnemyLv1.EXP : 0;
 				newEnemyLvN.SpeedAttack = enemyLvN ["speed_attack"].f;
 				newEnemyLvN.SpeedWalk = enemyLvN ["speed_walk"].f;
 				newEnemyLvN.SpeedRun = enemyLvN ["speed_run"].f;

@@ -184,8 +184,12 @@ public class Player : Character
             m_CurrentHP = MaxHP;
         }
         m_CurrentMP = MaxMP;
-        UpdateHpBar();
-        UpdateMpBar();
+        // An ally's bar is only made after this, in AllyPlayer._Start.
+        if (m_CharType != CharType.Ally)
+        {
+            UpdateHpBar();
+            UpdateMpBar();
+        }
         ApplyAtkSpeed();
         SetState(CharState.Idle);
     }

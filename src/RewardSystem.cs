@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// What the hero earns on a story stage (picked gold, gems and chests, and the EXP waiting in
 /// Account.tmpEXP), the finish that reports it and shows the reward screen, and reviving for gems.
+/// An arena fight's finish, won or lost, is reported instead.
 /// </summary>
 public class RewardSystem : MonoSingleton<RewardSystem>
 {
@@ -35,9 +36,17 @@ public class RewardSystem : MonoSingleton<RewardSystem>
     public void Finish()
     {
         GameScene scene = MonoSingleton<GameScene>.Instance;
-        int gold = m_Gold + ModelScene.Scene.RewardGold;
+        if (scene.Mode == GameMode.Arena)
+        {
+            FinishArena(scene);
+            return;
+        }
+        // A co-op stage reports its boss stage, with the damage each player dealt, and gets the
+        // stage reached and the character's boss points back.
+        bool coop = scene.Mode == GameMode.Coop;
+        int gold = m_Gold + (coop ? ModelBossStage.BossStage.Gold : ModelScene.Scene.RewardGold);
         int exp = (int)Account.Instance.tmpEXP;
-        MonoSingleton<ServerHelper>.Instance.Post("scene/finish", (JSONObject requestJSON, string error) =>
+        MonoSingleton<ServerHelper>.Instance.Post(coop ? "coop/finish" : "scene/finish", (JSONObject requestJSON, string error) =>
         {
             if (error != null)
             {
@@ -59,12 +68,49 @@ public class RewardSystem : MonoSingleton<RewardSystem>
                 character.Items.AddCharacterItem(item);
             }
             character.CharacterSceneModes = requestJSON["character_scene_modes"];
+            if (coop)
+            {
+                ModelBossStage.MaxBossStage = requestJSON["max_boss_stage"].str;
+                character.BP = (int)requestJSON["bp"].f;
+            }
             character.Character.ReloadCurrentPlayerData();
             m_lbGold.text = "+" + gold;
             m_lbExp.text = "+" + exp;
             scene.m_WinScreen.SetActive(true);
-        }, null, "character_id", Account.Instance.CurrentCharacter.CharacterID, "scene", scene.m_SceneName,
-           "exp", exp, "gold", gold, "gem", m_Gem, "chest", m_Chest);
+        }, null, "character_id", Account.Instance.CurrentCharacter.CharacterID, "scene", coop ? ModelBossStage.BossStage.ID : scene.m_SceneName,
+           "exp", exp, "gold", gold, "gem", m_Gem, "chest", m_Chest, "damage", coop ? MonoSingleton<CoopManager>.Instance.GetDamageDealed() : null);
+    }
+
+    /// <summary>
+    /// Reports the fight against ModelOpponent: the server moves the ranks, gives honor and spends
+    /// an attack; then the win or lose screen shows the rank and the honor earned.
+    /// </summary>
+    void FinishArena(GameScene scene)
+    {
+        bool won = scene.State == GameState.Win;
+        MonoSingleton<ServerHelper>.Instance.Post("arena/finish", (JSONObject requestJSON, string error) =>
+        {
+            if (error != null)
+            {
+                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), () => FinishArena(scene));
+                return;
+            }
+            if (requestJSON["status"].str != "success")
+            {
+                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
+                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+                return;
+            }
+            CharacterStruct character = Account.Instance.CurrentCharacter;
+            character.Rank = (int)requestJSON["rank"].f;
+            character.ArenaGameAvailable = (int)requestJSON["rank_game_available"].f;
+            character.ArenaGamePlayed = (int)requestJSON["rank_game_played"].f;
+            Account.Instance.Honor = (int)requestJSON["honor"].f;
+            Transform screen = (won ? scene.m_WinScreen : scene.m_LoseScreen).transform;
+            screen.FindChild("lb-rank").GetComponent<UILabel>().text = string.Format(Localization.Get("Engagement Rank"), character.Rank);
+            screen.FindChild("lb-honor").GetComponent<UILabel>().text = "+" + requestJSON["honor_gained"].f + " " + Localization.Get("honor");
+            screen.gameObject.SetActive(true);
+        }, null, "character_id", Account.Instance.CurrentCharacter.CharacterID, "opponent_id", ModelOpponent.Instance.Opponent.CharacterID, "win", won);
     }
 
     /// <summary>
@@ -99,6 +145,12 @@ public class RewardSystem : MonoSingleton<RewardSystem>
             player.UpdateHpBar();
             player.EnableAttack = true;
             player.SetState(CharState.Idle);
+            // On the escort stage the carriage comes back too, at full HP.
+            if (MonoSingleton<GameScene>.Instance.m_Carriage != null)
+            {
+                MonoSingleton<GameScene>.Instance.m_Carriage.Revive();
+                MonoSingleton<CarriageHealthBar>.Instance.Adjust(1);
+            }
             MonoSingleton<GameScene>.Instance.State = GameState.Running;
         }, null, "gem", ReviveGem);
     }

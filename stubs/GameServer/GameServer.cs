@@ -146,7 +146,8 @@ public partial class GameServer
     {
         ServerAccount account = new ServerAccount { Id = NewId("u"), IsGuest = guest, Token = Guid.NewGuid().ToString("N") };
         account.Email = guest ? account.Id + "@guest" : account.Id + "@mail";
-        Accounts.Add(account);
+        // Seeded players stay last, so the first account signed up is Accounts[0].
+        Accounts.Insert(Accounts.Count - seeded, account);
         return account;
     }
 
@@ -271,6 +272,8 @@ public partial class GameServer
         return null;
     }
 
+    int seeded;
+
     /// <summary>Seed players from players.json, when the data folder has one: [{name, class, exp}].</summary>
     void Seed()
     {
@@ -283,6 +286,7 @@ public partial class GameServer
             character.SetField("exp", p["exp"].f);
             account.Characters.Add(character);
         }
+        seeded = Accounts.Count;
     }
 
     JSONObject LoginAnswer(ServerAccount account)
