@@ -176,6 +176,7 @@ namespace Host
             foreach (GameObject go in Engine.AllLiveObjects())
             {
                 string path = go.transform.GetPath();
+                if (go.collider is BoxCollider && Clickable(go)) sb.AppendLine(path + ": button");
                 foreach (Component c in go.GetComponents<Component>())
                 {
                     if (c is UILabel && ((UILabel)c).text != string.Empty) sb.AppendLine(path + ": " + ((UILabel)c).text.Replace("\n", " | "));
@@ -186,10 +187,21 @@ namespace Host
                         sb.AppendLine(path + ": sprite " + s.spriteName + (s.fillAmount < 1 ? " fill " + s.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : string.Empty));
                     }
                     else if (c is UIToggle && ((UIToggle)c).value) sb.AppendLine(path + ": selected");
+                    else if (c is UIInput) sb.AppendLine(path + ": input \"" + ((UIInput)c).value + "\"");
                     else if (c is UIButton && !((UIButton)c).isEnabled) sb.AppendLine(path + ": disabled");
                 }
             }
             return sb.ToString();
+        }
+
+        /// <summary>Whether a script on the object answers clicks.</summary>
+        static bool Clickable(GameObject go)
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null
+                        || t.GetMethod("OnSelect", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) return true;
+            return false;
         }
 
         /// <summary>Every live character: name, position, state, HP and MP.</summary>

@@ -246,8 +246,10 @@ public class Player : Character
         {
             case CharState.Run:
             case CharState.Walk:
+                // A tapped move ends at the target or when its time is up; AIController steers its
+                // heroes itself.
                 float stop = GetSetting().DistanceStopMove;
-                if (!isHolding && (m_TimeToMove <= 0 || m_DistanceToTPos <= stop * stop))
+                if (m_CharType == CharType.Player && !isHolding && (m_TimeToMove <= 0 || GetDistance(m_TargetPosition) <= stop * stop))
                 {
                     SetState(CharState.Idle);
                 }

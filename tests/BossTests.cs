@@ -53,6 +53,7 @@ public class BossTests
         Assert.Contains("Dote(Clone)", GameHost.Execute("world"));
         Assert.Contains("UI Root/BarAnchor/BossAvatar/Name: Dote", GameHost.ScreenText());
         boss.GetSetting().UnBreak = 0;
+        Hero.GetSetting().BreakRate = 1;
         HashSet<CharState> wanted = new HashSet<CharState> { CharState.Walk, CharState.Attack, CharState.PreSkill, CharState.Skill, CharState.GetHit };
         Assert.Subset(Watch(boss, 30, wanted), wanted);
         Assert.True(boss.CurrentHP < boss.GetSetting().HP);
