@@ -125,14 +125,8 @@ public class BagSys : MonoSingleton<BagSys>
     {
         MonoSingleton<ServerHelper>.Instance.Post(path, (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, () => Request(path, kind, id, keepID)))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), () => Request(path, kind, id, keepID));
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             Account.Instance.Gold = (int)requestJSON["gold"].f;

@@ -12,15 +12,8 @@ public class BossCaveScene : MonoBehaviour
     {
         MonoSingleton<ServerHelper>.Instance.Post("boss_cave", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, Awake))
             {
-                Messenger.Broadcast<string, Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), Awake);
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             ModelBossStage.MaxBossStage = requestJSON.HasField("max_boss_stage") ? requestJSON["max_boss_stage"].str : null;

@@ -19,30 +19,12 @@ public class EngagementScene : MonoSingleton<EngagementScene>
         RequestArena();
     }
 
-    /// <summary>
-    /// Alerts a failed request (a connection failure offers the retry); true when it failed.
-    /// </summary>
-    static bool Failed(JSONObject requestJSON, string error, System.Action retry)
-    {
-        if (error != null)
-        {
-            Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), retry);
-            return true;
-        }
-        if (requestJSON["status"].str != "success")
-        {
-            MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-            Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
-            return true;
-        }
-        return false;
-    }
 
     void RequestArena()
     {
         MonoSingleton<ServerHelper>.Instance.Post("arena/info", (requestJSON, error) =>
         {
-            if (Failed(requestJSON, error, RequestArena))
+            if (ServerHelper.Failed(requestJSON, error, RequestArena))
             {
                 return;
             }
@@ -91,7 +73,7 @@ public class EngagementScene : MonoSingleton<EngagementScene>
     {
         MonoSingleton<ServerHelper>.Instance.Post("arena/start", (requestJSON, error) =>
         {
-            if (Failed(requestJSON, error, () => StartArenaGame(opponentID)))
+            if (ServerHelper.Failed(requestJSON, error, () => StartArenaGame(opponentID)))
             {
                 return;
             }

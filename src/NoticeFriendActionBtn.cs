@@ -19,7 +19,7 @@ public class NoticeFriendActionBtn : MonoBehaviour
         string path = name == "btn-accept" ? "friend/accept" : "friend/decline";
         MonoSingleton<ServerHelper>.Instance.Post(path, (requestJSON, error) =>
         {
-            if (Failed(requestJSON, error, OnClick))
+            if (ServerHelper.Failed(requestJSON, error, OnClick))
             {
                 return;
             }
@@ -32,7 +32,7 @@ public class NoticeFriendActionBtn : MonoBehaviour
     {
         MonoSingleton<ServerHelper>.Instance.GetOtherPlayerInfo(m_FriendID, (requestJSON, error) =>
         {
-            if (Failed(requestJSON, error, CheckInfo))
+            if (ServerHelper.Failed(requestJSON, error, CheckInfo))
             {
                 return;
             }
@@ -45,22 +45,6 @@ public class NoticeFriendActionBtn : MonoBehaviour
         });
     }
 
-    /// <summary>Alerts a failed request (a connection failure with retry); true when it failed.</summary>
-    public static bool Failed(JSONObject requestJSON, string error, System.Action retry)
-    {
-        if (error != null)
-        {
-            Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), retry);
-            return true;
-        }
-        if (requestJSON["status"].str != "success")
-        {
-            MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-            Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
-            return true;
-        }
-        return false;
-    }
 
     /// <summary>Takes a button's row out of its table and lays the table out again.</summary>
     public static void RemoveRow(Transform button)

@@ -12,7 +12,7 @@ public class NoticeReceiveGiftBtn : MonoBehaviour
     {
         MonoSingleton<ServerHelper>.Instance.Post("notice/receive_gift", (requestJSON, error) =>
         {
-            if (NoticeFriendActionBtn.Failed(requestJSON, error, OnClick))
+            if (ServerHelper.Failed(requestJSON, error, OnClick))
             {
                 return;
             }

@@ -21,15 +21,10 @@ public class PaymentScene : MonoSingleton<PaymentScene>
     {
         MonoSingleton<ServerHelper>.Instance.Post("payment/items", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            // The screen is up once the server answered, even with a refusal.
+            Global.DestroyLoadingImmediate |= error == null;
+            if (ServerHelper.Failed(requestJSON, error, DisplayItems))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), DisplayItems);
-                return;
-            }
-            Global.DestroyLoadingImmediate = true;
-            if (requestJSON["status"].str != "success")
-            {
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             foreach (Transform old in m_Grid.transform)

@@ -21,15 +21,8 @@ public class QuestSystem : MonoSingleton<QuestSystem>
     {
         MonoSingleton<ServerHelper>.Instance.Post("quest/list", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, RefeshQuestState))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), RefeshQuestState);
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             ModelQuest.PopulateQuests(requestJSON["quests"]);

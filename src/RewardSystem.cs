@@ -48,15 +48,8 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         int exp = (int)Account.Instance.tmpEXP;
         MonoSingleton<ServerHelper>.Instance.Post(coop ? "coop/finish" : "scene/finish", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, Finish))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), Finish);
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             Account.Instance.Gold = (int)requestJSON["gold"].f;
@@ -90,15 +83,8 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         bool won = scene.State == GameState.Win;
         MonoSingleton<ServerHelper>.Instance.Post("arena/finish", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, () => FinishArena(scene)))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), () => FinishArena(scene));
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             CharacterStruct character = Account.Instance.CurrentCharacter;
@@ -126,15 +112,8 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         }
         MonoSingleton<ServerHelper>.Instance.Post("revive", (JSONObject requestJSON, string error) =>
         {
-            if (error != null)
+            if (ServerHelper.Failed(requestJSON, error, Revive))
             {
-                Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), Revive);
-                return;
-            }
-            if (requestJSON["status"].str != "success")
-            {
-                MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-                Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
                 return;
             }
             Account.Instance.Gem = (int)requestJSON["gem"].f;

@@ -33,6 +33,26 @@ public class ServerHelper : MonoSingleton<ServerHelper>
     }
 
     /// <summary>
+    /// Alerts a failed request, as every caller does: a connection failure offers the retry, a
+    /// refusal shows the server's error and releases the request lock. True when it failed.
+    /// </summary>
+    public static bool Failed(JSONObject requestJSON, string error, Action retry)
+    {
+        if (error != null)
+        {
+            Messenger.Broadcast<string, Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), retry);
+            return true;
+        }
+        if (requestJSON["status"].str != "success")
+        {
+            MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
+            Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
     /// Sends fields given as name, value pairs; a JSONObject value is sent as its JSON text.
     /// </summary>
     public void Post(string path, Action<JSONObject, string> callback, JSONObject quests, params object[] fields)
