@@ -117,10 +117,9 @@ public class AlertView : MonoBehaviour
 
         if (m_ConfirmCallback != null)
         {
-            m_ConfirmCallback();
-            // Cleared after invoking; if the callback opened another alert and set a new callback,
-            // this line wipes it.
+            System.Action callback = m_ConfirmCallback;
             m_ConfirmCallback = null;
+            callback();
         }
     }
 
@@ -132,8 +131,9 @@ public class AlertView : MonoBehaviour
     {
         if (m_CancelCallback != null)
         {
-            m_CancelCallback();
+            System.Action callback = m_CancelCallback;
             m_CancelCallback = null;
+            callback();
         }
     }
 
@@ -141,8 +141,9 @@ public class AlertView : MonoBehaviour
     {
         if (m_ConfirmCallback != null)
         {
-            m_ConfirmCallback();
+            System.Action callback = m_ConfirmCallback;
             m_ConfirmCallback = null;
+            callback();
         }
     }
 

@@ -12,12 +12,13 @@ public class PersonalBackButton : MonoBehaviour
     public static List<string> PrevScene = new List<string>();
 
     /// <summary>
-    /// Takes the newest scene off the stack; with none left, the bag was opened from the Map.
+    /// Takes the newest scene off the stack; with none left, the bag was opened from the Map. A story
+    /// stage is recorded as its environment scene, which alone holds no stage: back leads to the Map.
     /// </summary>
     void OnClick()
     {
         int last = PrevScene.Count - 1;
-        Global.nextScene = last >= 0 ? PrevScene[last] : "Map";
+        Global.nextScene = last >= 0 && PrevScene[last] != Global.sceneEnvironment ? PrevScene[last] : "Map";
         if (last >= 0) PrevScene.RemoveAt(last);
         Global.DestroyLoadingImmediate = false;
         Application.LoadLevelAsync("Loading");

@@ -104,13 +104,17 @@ public class StageTests
         Assert.Equal(Hero.MaxHP, Hero.CurrentHP);
         Assert.Null(GameObject.Find("UI Root/LoseScreen"));
 
-        // Without the gems the question leads to the payment screen.
+        // Without the gems the question leads to the payment screen, and back from it to the Map.
         while (Hero.CState != CharState.Dead) Hero.ApplyDamage(100000);
         Account.Instance.Gem = 1;
         GameHost.Execute("wait 0.1");
         GameHost.Execute("click UI Root/LoseScreen/btn-revive");
         GameHost.Execute("click Alert Root/Alert/btn-yesno-1");
         Assert.Contains("Alert Root/Alert/Label: Not enough money", GameHost.ScreenText());
+        GameHost.Execute("click Alert Root/Alert/btn-yesno-1");
+        Assert.Equal("Payment", Application.loadedLevelName);
+        GameHost.Execute("click UI Root/Back");
+        Assert.Equal("Map", Application.loadedLevelName);
     }
 
     [Fact]
