@@ -39,7 +39,7 @@ public class EnemyRange : Mob
             m_Quaternion = m_Projectile.rotation;
             m_ProjectileTrigger = m_Projectile.GetComponent<EwpProjectile>();
             m_ProjectileTrigger.user = this;
-            m_Projectile.gameObject.SetActive(false);
+            m_Projectile.gameObject.SetActive(true);
         }
     }
 

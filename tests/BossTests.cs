@@ -69,6 +69,11 @@ public class BossTests
     [InlineData("Game-Cerberus", "Cerberus", "triple-bite", "howl")]
     public void EachBossAttacksCastsAndBreaks(string stage, string name, string melee, string range)
     {
+        // The first wave hurts the hero; on Buca, bats and shamans shoot from their first spawn on.
+        StageTests.BootWithCharacter("warrior");
+        GameHost.Execute("go " + stage);
+        GameHost.Execute("wait 30");
+        Assert.True(Hero.CurrentHP < Hero.MaxHP);
         Boss boss = ReachBoss(stage);
         Assert.Equal(name + "(Clone)", boss.name);
         int hurt = 0;
