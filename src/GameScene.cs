@@ -38,6 +38,7 @@ public class GameScene : MonoSingleton<GameScene>
         Global.m_Players = new List<Player>();
         Global.m_Enemies.Clear();
         Global.m_Immortals.Clear();
+        Account.Instance.tmpEXP = 0;
         Account.Instance.CurrentCharacter.Character.ReloadCurrentPlayerData();
         if (Mode == GameMode.Story)
         {

@@ -90,6 +90,7 @@ public class StageTests
     {
         BootWithCharacter("warrior");
         GameHost.Execute("go Game-Forest");
+        Hero.EarnEXP(50, 1);
         while (Hero.CState != CharState.Dead) Hero.ApplyDamage(100000);
         GameHost.Execute("wait 0.1");
         Assert.Equal(GameState.Lose, GameScene.Instance.State);
@@ -115,6 +116,10 @@ public class StageTests
         Assert.Equal("Payment", Application.loadedLevelName);
         GameHost.Execute("click UI Root/Back");
         Assert.Equal("Map", Application.loadedLevelName);
+
+        // The lost stage's EXP is not carried into the next one.
+        GameHost.Execute("go Game-Forest");
+        Assert.Equal(0, Account.Instance.tmpEXP);
     }
 
     [Fact]
