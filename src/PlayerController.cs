@@ -171,7 +171,7 @@ public class PlayerController : MonoBehaviour
 				m_Player.SetState(CharState.Run);
 				m_Player.Slide.Stop();
 			}		
-			m_Player.TimeToMove = (m_Player.TargetPosition - m_Player.CurrentPosition).sqrMagnitude / (speed * speed);
+			m_Player.TimeToMove = Vector3.Distance(m_Player.TargetPosition, m_Player.CurrentPosition) / speed;
 		}else{
 			m_CurClick = 0;
 			if(m_Player.AState == AtkState.PreAtk || m_Player.AState == AtkState.Attack){
