@@ -157,6 +157,15 @@ public abstract class Mob : Enemy
         }
     }
 
+    /// <summary>
+    /// Set dead from outside (the last boss's fall), a monster dies as when killed.
+    /// </summary>
+    public override void SetState(CharState state)
+    {
+        if (state == CharState.Dead && m_CState != CharState.Dead) Die();
+        else base.SetState(state);
+    }
+
     public override int CalculateDamage()
     {
         float pDamage = GetSetting().Damage;

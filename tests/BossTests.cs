@@ -172,6 +172,10 @@ public class BossTests
         Assert.Equal(GameState.Win, GameScene.Instance.State);
         Assert.All(Global.m_Enemies, e => Assert.Equal(CharState.Dead, e.CState));
         Assert.Equal(0, ModelScene.Scene.CurrentWave.ItemNumber.Values.Sum());
+        // They die as when killed: their bars go, then they leave the stage.
+        Assert.DoesNotContain("UI Root/Labels/EHBar", GameHost.ScreenText());
+        GameHost.Execute("wait 3.5");
+        Assert.All(Global.m_Enemies, e => Assert.IsType<Boss>(e));
     }
 
     static Carriage Cart { get { return GameScene.Instance.m_Carriage; } }
