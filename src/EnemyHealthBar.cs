@@ -1,11 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A pooled bar that follows an enemy's head on screen.
+/// A pooled bar that follows an enemy's head on screen; it is full whenever it is spawned.
 /// </summary>
 public class EnemyHealthBar : Bar
 {
     public Transform Enemy;
+
+    void OnEnable()
+    {
+        Adjust(1);
+    }
 
     public void SetParent(Transform parent)
     {

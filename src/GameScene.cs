@@ -219,7 +219,6 @@ public class GameScene : MonoSingleton<GameScene>
             EnemyHealthBar bar = PoolManager.Spawn(m_EHBar).GetComponent<EnemyHealthBar>();
             bar.Enemy = enemy.m_HeadPos;
             bar.SetParent(MonoSingleton<DamageLabelSystem>.Instance.m_Container);
-            bar.Adjust(1);
             enemy.HealthBar = bar;
         }
         Global.m_Enemies.Add(enemy);
