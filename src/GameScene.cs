@@ -227,7 +227,7 @@ public class GameScene : MonoSingleton<GameScene>
 
     static void SendToAll(string message)
     {
-        foreach (GameObject go in Engine.AllLiveObjects())
+        foreach (GameObject go in FindObjectsOfType<GameObject>())
         {
             go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
         }
