@@ -5,8 +5,8 @@ namespace Host
 {
     /// <summary>
     /// `dotnet run --project host`: starts the game, then reads typed commands (see README) and
-    /// prints what they show, until `quit` or the end of the input. In piped input, `server` and
-    /// `google` commands before any other command apply before the start.
+    /// prints what they show, until `quit`, the game's own quit or the end of the input. In piped
+    /// input, `server` and `google` commands before any other command apply before the start.
     /// </summary>
     public static class Program
     {
@@ -28,11 +28,12 @@ namespace Host
             }
             Console.Write(GameHost.Boot(null, GameHost.Server, UnityEngine.WWW.Server != null));
             string line;
-            while ((line = piped.Count > 0 ? piped.Dequeue() : (Console.IsInputRedirected ? null : Console.ReadLine())) != null && line.Trim() != "quit")
+            while (!UnityEngine.Application.quitRequested && (line = piped.Count > 0 ? piped.Dequeue() : (Console.IsInputRedirected ? null : Console.ReadLine())) != null && line.Trim() != "quit")
             {
                 Console.WriteLine("> " + line);
                 Console.Write(GameHost.Execute(line));
             }
+            if (UnityEngine.Application.quitRequested) Console.WriteLine("The game quit (Application.Quit): the run ends.");
         }
     }
 }
