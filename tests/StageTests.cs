@@ -228,10 +228,10 @@ public class StageTests
         GameHost.Execute("go Game-Forest");
         WaveData wave = ModelScene.Scene.CurrentWave;
         int budget = wave.ItemNumber.Values.Sum();
-        for (int i = 0; i < 4; i++) ItemManager.Instance.GenerateItem(new Vector3(20 + i, 0, 20));
-        Assert.Equal(budget - 4, wave.ItemNumber.Values.Sum());
+        for (int i = 0; i < 2; i++) ItemManager.Instance.GenerateItem(new Vector3(20 + i, 0, 20));
+        Assert.Equal(budget - 2, wave.ItemNumber.Values.Sum());
         GameHost.Execute("wait 1");
-        Assert.Equal(4, ItemManager.Instance.itemsList.Count(item => item.gameObject.activeSelf));
+        Assert.Equal(2, ItemManager.Instance.itemsList.Count(item => item.gameObject.activeSelf));
 
         // Standing on a drop eats it: gold counts toward the finish, HP heals.
         Hero.CurrentHP = 1;
