@@ -201,6 +201,8 @@ public class GameScene : MonoSingleton<GameScene>
 
         bool boss = info.Type == "boss";
         GameObject go = boss ? Instantiate(Resources.Load(Constants.ENEMY_PREFABS + info.Name, typeof(GameObject))) as GameObject : PoolManager.Spawn(info.Name);
+        // Named after its wave entry, as PoolManager names its copies: a boss's kill quests name it so.
+        go.name = info.Name;
         Enemy enemy = go.GetComponent<Enemy>();
         enemy.Level = info.Level;
         enemy.CurrentHP = enemy.GetSetting().HP;

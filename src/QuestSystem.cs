@@ -45,16 +45,18 @@ public class QuestSystem : MonoSingleton<QuestSystem>
     }
 
     /// <summary>
-    /// Sets the progress the server reported (a total, not an increment) on the quest or daily quest
-    /// with this id; a quest that reaches its unit completes.
+    /// Sets the progress the server reported (a total, not an increment, so it holds the kills
+    /// reported so far) on the quest or daily quest with this id; a quest that reaches its unit
+    /// completes.
     /// </summary>
     public void UpdateQuestProgress(string questID, int value, System.Action onDone = null)
     {
         for (int i = 0; i < ModelQuest.Quests.Count; i++)
         {
             Quest q = ModelQuest.Quests[i];
-            if (q.ID != questID || q.State != QuestState.Inprogress) continue;
-            q.Progress = value;
+            if (q.ID != questID) continue;
+            q.tempProgress = 0;
+            if (q.State == QuestState.Inprogress) q.Progress = value;
             ModelQuest.Quests[i] = q;
         }
         ModelDailyQuest.UpdateQuestProgress(questID, value);

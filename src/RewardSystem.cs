@@ -31,7 +31,8 @@ public class RewardSystem : MonoSingleton<RewardSystem>
 
     /// <summary>
     /// Reports the stage to the server, which keeps the EXP, the gold (picked plus the stage
-    /// reward), gems and chest items; then the EXP is saved and the reward screen shows.
+    /// reward), gems, chest items and the quest kills; then the EXP is saved and the reward screen
+    /// shows.
     /// </summary>
     public void Finish()
     {
@@ -46,6 +47,18 @@ public class RewardSystem : MonoSingleton<RewardSystem>
         bool coop = scene.Mode == GameMode.Coop;
         int gold = m_Gold + (coop ? ModelBossStage.BossStage.Gold : ModelScene.Scene.RewardGold);
         int exp = (int)Account.Instance.tmpEXP;
+        // The kills not yet reported go with the finish; the answer gives each quest's new total.
+        JSONObject quests = JSONObject.arr;
+        foreach (Quest quest in ModelQuest.Quests)
+        {
+            if (quest.tempProgress > 0)
+            {
+                JSONObject js = new JSONObject();
+                js.AddField("quest_id", quest.ID);
+                js.AddField("progress", quest.tempProgress);
+                quests.Add(js);
+            }
+        }
         MonoSingleton<ServerHelper>.Instance.Post(coop ? "coop/finish" : "scene/finish", (JSONObject requestJSON, string error) =>
         {
             if (ServerHelper.Failed(requestJSON, error, Finish))
@@ -55,6 +68,10 @@ public class RewardSystem : MonoSingleton<RewardSystem>
             Account.Instance.Gold = (int)requestJSON["gold"].f;
             Account.Instance.Gem = (int)requestJSON["gem"].f;
             Account.Instance.SaveEXP();
+            foreach (JSONObject quest in quests.list)
+            {
+                MonoSingleton<QuestSystem>.Instance.UpdateQuestProgress(quest["quest_id"].str, (int)quest["quest_progress"].f);
+            }
             CharacterStruct character = Account.Instance.CurrentCharacter;
             foreach (JSONObject item in requestJSON["items"].list)
             {
@@ -70,7 +87,7 @@ public class RewardSystem : MonoSingleton<RewardSystem>
             m_lbGold.text = "+" + gold;
             m_lbExp.text = "+" + exp;
             scene.m_WinScreen.SetActive(true);
-        }, null, "character_id", Account.Instance.CurrentCharacter.CharacterID, "scene", coop ? ModelBossStage.BossStage.ID : scene.m_SceneName,
+        }, quests, "character_id", Account.Instance.CurrentCharacter.CharacterID, "scene", coop ? ModelBossStage.BossStage.ID : scene.m_SceneName,
            "exp", exp, "gold", gold, "gem", m_Gem, "chest", m_Chest, "damage", coop ? MonoSingleton<CoopManager>.Instance.GetDamageDealed() : null);
     }
 

@@ -50,7 +50,7 @@ public class BossTests
     public void BossWaveIsFoughtAndItsLastBossWinsTheStage()
     {
         Boss boss = ReachBoss("Game-Dote");
-        Assert.Contains("Dote(Clone)", GameHost.Execute("world"));
+        Assert.Contains("Dote (", GameHost.Execute("world"));
         Assert.Contains("UI Root/BarAnchor/BossAvatar/Name: Dote", GameHost.ScreenText());
         boss.GetSetting().UnBreak = 0;
         Hero.GetSetting().BreakRate = 1;
@@ -75,7 +75,7 @@ public class BossTests
         GameHost.Execute("wait 30");
         Assert.True(Hero.CurrentHP < Hero.MaxHP);
         Boss boss = ReachBoss(stage);
-        Assert.Equal(name + "(Clone)", boss.name);
+        Assert.Equal(name, boss.name);
         int hurt = 0;
         HashSet<string> seen = new HashSet<string>();
         for (int i = 0; i < 300; i++)

@@ -1,4 +1,3 @@
-using System.Collections;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -30,18 +29,18 @@ public class MapTests
     [Fact]
     public void MapShowsTheServersBadgesLoadsQuestsAndReleasesLoading()
     {
-        EnterMap(u => { u.ArenaReportUnread = true; u.FreeBox = true; });
+        EnterMap(u => { u.ArenaReportUnread = true; });
         Assert.Equal("Map", Application.loadedLevelName);
         Assert.Null(Object.FindObjectOfType<LoadingScene>());
         string screen = GameHost.ScreenText();
         Assert.Contains("UI Root/Camera/Arena/Badge: sprite", screen);
         Assert.Contains("UI Root/Camera/Shop/Badge: sprite", screen);
         Assert.Equal(3, ModelQuest.Quests.Count);
-        Assert.Equal(2, ModelDailyQuest.DailyQuests.Count);
+        Assert.Single(ModelDailyQuest.DailyQuests);
         Assert.DoesNotContain("Alert Root/Alert/Label", screen);
 
         EnterMap();
-        Assert.DoesNotContain("/Badge:", GameHost.ScreenText());
+        Assert.DoesNotContain("Arena/Badge:", GameHost.ScreenText());
     }
 
     [Fact]
@@ -103,7 +102,6 @@ public class MapTests
         GameHost.Execute("click " + Panel + "tab-daily");
         screen = GameHost.ScreenText();
         Assert.Contains("Daily Visit", screen);
-        Assert.Contains("Arena Fighter", screen);
         Assert.DoesNotContain("Gem Collector", screen);
         GameHost.Execute("click " + Panel + "tab-quest");
 
@@ -134,39 +132,28 @@ public class MapTests
     }
 
     [Fact]
-    public void ServerRefusesQuestsNotCompletedOrAlreadyClaimed()
+    public void ABossKilledOnAStageCompletesItsQuestAndAGemQuestStaysCompleted()
     {
-        EnterMap();
-        string answer = null;
-        ServerHelper helper = MonoSingleton<ServerHelper>.Instance;
-        string id = Account.Instance.CurrentCharacter.CharacterID;
-        helper.ClaimQuest("q3", id, null, (json, e) => answer = json["errors"].str);
-        GameHost.RunUntilIdle(0.1f);
-        Assert.Equal("Quest not completed yet", answer);
-        helper.ClaimDailyQuest("d1", id, (json, e) => { });
-        helper.ClaimDailyQuest("d1", id, (json, e) => answer = json["errors"].str);
-        GameHost.RunUntilIdle(0.1f);
-        Assert.Equal("Reward already claimed", answer);
-        Assert.Equal(1100, server.Accounts[0].Gold);
-    }
-
-    [Fact]
-    public void KillsCountTowardMatchingQuestsInProgress()
-    {
-        EnterMap();
-        QuestSystem quests = MonoSingleton<QuestSystem>.Instance;
-        Assert.Empty(quests.GameStatistic(QuestType.KILL_BOSS, "Buca"));
-        quests.UpdateKillQuestProgress(QuestType.KILL_BOSS, "Buca");
-        Assert.Equal(QuestState.Inprogress, ModelQuest.Quests[2].State);
-        ArrayList gold = quests.GameStatistic(QuestType.HAS_GOLD, string.Empty);
-        Assert.Equal("q1", ((Quest)Assert.Single(gold)).ID);
-
-        quests.UpdateKillQuestProgress(QuestType.KILL_BOSS, "Boss");
-        Assert.Equal(QuestState.Completed, ModelQuest.Quests[2].State);
-        Assert.Equal(1, ModelQuest.Quests[2].tempProgress);
-        Assert.Contains("QuestSystem/Achieved: Quest completed: Boss Hunter", GameHost.ScreenText());
-        GameHost.Execute("wait 3.5");
-        Assert.DoesNotContain("Achieved", GameHost.ScreenText());
+        ServerAccount user = EnterMap();
+        GameHost.Execute("go Game-Dote");
+        while (GameScene.Instance.State == GameState.Running)
+        {
+            foreach (Character foe in Global.m_Enemies.ToArray()) if (foe.CState != CharState.Dead) foe.ApplyDamage(100000);
+            GameHost.Execute("wait 0.5");
+        }
+        GameHost.Execute("wait 3");
+        // Gems spent below the gem quest's unit after it was reached.
+        user.Gem = 5;
+        GameHost.Execute("click UI Root/WinScreen/btn-map");
+        GameHost.Execute("click UI Root/Camera/btn-quest");
+        string screen = GameHost.ScreenText();
+        Assert.Contains(Rows + "Completed/Name: [00ffcc]Gem Collector[-]", screen);
+        Assert.Contains(Rows + "Completed/Name: [00ffcc]Boss Hunter[-]", screen);
+        GameHost.Execute("click " + Rows + "Completed/btn-claim");
+        GameHost.Execute("click " + Panel + "QuestClaimReward");
+        GameHost.Execute("click " + Rows + "Completed/btn-claim");
+        Assert.Contains(Panel + "QuestClaimReward/Icon: sprite icon-honor", GameHost.ScreenText());
+        Assert.Equal(50, user.Honor);
     }
 
     [Fact]

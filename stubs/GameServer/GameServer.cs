@@ -88,6 +88,7 @@ public partial class GameServer
         JSONObject answer = handler.GetCustomAttribute<RouteAttribute>().Auth && request.User == null
             ? Fail("Please log in again")
             : (JSONObject)handler.Invoke(this, new object[] { request });
+        if (request.User != null) NoteQuestProgress(request.User);
         return new WWWResponse(200, answer.ToString());
     }
 

@@ -70,6 +70,7 @@ public partial class GameServer
         answer.AddField("character_scene_modes", character["character_scene_modes"]);
         answer.AddField("max_boss_stage", r.User.BossStage[character["id"].str]);
         answer.AddField("bp", character["bp"].f);
+        answer.AddField("quest_progress", AddKills(r));
         return answer;
     }
 

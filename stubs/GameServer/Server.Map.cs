@@ -1,14 +1,14 @@
 // Stand-in for the game server's map, quest, login gift and rating requests. Quests are read from
-// data/quests.json; each account keeps its quest counts and claimed quests (daily ones per day),
-// and gold and gem quests count the gold and gems the account owns.
+// data/quests.json; each account keeps its quest counts and claimed quests (daily ones per day):
+// the kills a stage finish reports, and for gold and gem quests the most gold or gems it has owned.
 using System;
 using System.Collections.Generic;
 
 public partial class ServerAccount
 {
-    /// <summary>Set by whatever records an unread arena report, and a free shop box to open.</summary>
-    public bool ArenaReportUnread, FreeBox;
-    /// <summary>Progress of the quests that are not counted from gold or gems (kills...).</summary>
+    /// <summary>Set by whatever records an unread arena report, and a free shop box to open (a new account has one).</summary>
+    public bool ArenaReportUnread, FreeBox = true;
+    /// <summary>Progress of the quests: kills reported, the most gold or gems owned.</summary>
     public Dictionary<string, int> QuestCount = new Dictionary<string, int>();
     public HashSet<string> QuestsClaimed = new HashSet<string>();
 }
@@ -30,15 +30,32 @@ public partial class GameServer
 
     static string ClaimKey(JSONObject quest, bool daily) { return quest["id"].str + (daily ? DateTime.UtcNow.ToString("@yyyyMMdd") : string.Empty); }
 
-    /// <summary>How far the account is in a quest, at most its unit.</summary>
+    /// <summary>How far the account is in a quest, at most its unit; a gold or gem quest keeps the most it has reached.</summary>
     public int QuestProgressOf(ServerAccount account, JSONObject quest)
     {
-        string type = quest.HasField("type") ? quest["type"].str : string.Empty;
+        string id = quest["id"].str, type = quest.HasField("type") ? quest["type"].str : string.Empty;
         int progress;
-        if (type == "HAS_GOLD") progress = account.Gold;
-        else if (type == "HAS_GEM") progress = account.Gem;
-        else if (!account.QuestCount.TryGetValue(quest["id"].str, out progress)) progress = quest.HasField("progress") ? (int)quest["progress"].f : 0;
+        if (!account.QuestCount.TryGetValue(id, out progress)) progress = quest.HasField("progress") ? (int)quest["progress"].f : 0;
+        if (type == "HAS_GOLD" || type == "HAS_GEM") account.QuestCount[id] = progress = Math.Max(progress, type == "HAS_GOLD" ? account.Gold : account.Gem);
         return Math.Min(progress, (int)quest["unit"].f);
+    }
+
+    /// <summary>After each request: the gold and gem quests note what the account owns now.</summary>
+    void NoteQuestProgress(ServerAccount account)
+    {
+        foreach (JSONObject q in QuestConfigs(false).list) QuestProgressOf(account, q);
+    }
+
+    /// <summary>A stage finish's kills ("progress" of each quest sent) added to the account; answers the new totals.</summary>
+    JSONObject AddKills(ServerRequest r)
+    {
+        foreach (JSONObject sent in r.Quests.list)
+        {
+            int count;
+            r.User.QuestCount.TryGetValue(sent["quest_id"].str, out count);
+            r.User.QuestCount[sent["quest_id"].str] = count + (int)sent["progress"].f;
+        }
+        return QuestProgress(r);
     }
 
     /// <summary>The quest config with the account's progress and state, as ModelQuest and ModelDailyQuest read it.</summary>

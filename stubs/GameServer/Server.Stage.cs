@@ -5,7 +5,7 @@ public partial class GameServer
 {
     static readonly Random chestRoll = new Random();
 
-    /// <summary>Keeps the stage's EXP, gold and gems, opens its chests into items, and marks it played.</summary>
+    /// <summary>Keeps the stage's EXP, gold, gems and quest kills, opens its chests into items, and marks it played.</summary>
     [Route("scene/finish")]
     JSONObject FinishScene(ServerRequest r)
     {
@@ -42,6 +42,7 @@ public partial class GameServer
         answer.AddField("gem", r.User.Gem);
         answer.AddField("items", items);
         answer.AddField("character_scene_modes", character["character_scene_modes"]);
+        answer.AddField("quest_progress", AddKills(r));
         return answer;
     }
 
