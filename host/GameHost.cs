@@ -17,7 +17,7 @@ namespace Host
     {
         public static GameServer Server;
         static readonly StringBuilder output = new StringBuilder();
-        static string lastHud, lastAlert;
+        static string lastHud, lastAlert, lastTip;
         static int errorsShown;
 
         /// <summary>Starts the game as a player does; the login scene comes first.</summary>
@@ -35,7 +35,7 @@ namespace Host
             }
             Server = server ?? new GameServer();
             WWW.Server = serverOn ? Server.Handle : (Func<string, Dictionary<string, string>, WWWResponse>)null;
-            lastHud = lastAlert = null;
+            lastHud = lastAlert = lastTip = null;
             errorsShown = 0;
             Scenes.RegisterStart();
             foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -66,6 +66,7 @@ namespace Host
         {
             Engine.Step();
             Watch("hud", FindLabel<LoadingHUD>(h => h.m_Panel.activeSelf ? h.m_Label : null), ref lastHud);
+            Watch("loading", FindLabel<LoadingScene>(l => l.m_lbTip.text != string.Empty ? l.m_lbTip : null), ref lastTip);
             Watch("alert", FindLabel<AlertView>(a => { Transform l = a.transform.FindChild("Label"); return l.gameObject.activeSelf ? l.GetComponent<UILabel>() : null; }), ref lastAlert);
             while (errorsShown < Engine.Errors.Count)
             {

@@ -19,7 +19,7 @@ namespace Host
                 string l;
                 while ((l = Console.ReadLine()) != null) piped.Enqueue(l);
             }
-            GameHost.Server = new GameServer();
+            GameHost.Server = new GameServer(null, System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "server-state.json"));
             UnityEngine.WWW.Server = GameHost.Server.Handle;
             while (piped.Count > 0 && (piped.Peek().StartsWith("server ") || piped.Peek().StartsWith("google ")))
             {

@@ -108,23 +108,27 @@ public class MenuTests
     public void DeleteChecksThePasswordAndTheLastOneLeadsToCreateCharacter()
     {
         Start("Ann:witch:0", "Bob:warrior:350");
-        account.Password = "pw";
         Run("click UI Root/Slots/characterBtn2", "click UI Root/btn-delete");
         Assert.Contains("UI Root/DeleteForm/lb-question: Delete this character? | Bob", Screen());
         Assert.Contains("[alert] Please enter your password", Run("click UI Root/DeleteForm/btn-confirm", "click Alert Root/Alert/btn-ok"));
-        Assert.Contains("[alert] Wrong password", Run("type UI Root/DeleteForm/input-pass nope", "click UI Root/DeleteForm/btn-confirm", "click Alert Root/Alert/btn-ok"));
-        Assert.Equal(2, account.Characters.Count);
         Run("click UI Root/DeleteForm/btn-cancel");
         Assert.NotNull(GameObject.Find("UI Root/btn-delete"));
 
-        Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass pw", "click UI Root/DeleteForm/btn-confirm");
+        // A guest has no password: any one deletes.
+        Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass any", "click UI Root/DeleteForm/btn-confirm");
         string screen = Screen();
         Assert.Equal("Ann", account.Characters.Single()["name"].str);
         Assert.Contains("UI Root/Slots/characterBtn1: selected", screen);
         Assert.Contains("UI Root/Slots/characterBtn2/plus: sprite plus", screen);
-        Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass pw", "click UI Root/DeleteForm/btn-confirm");
+        Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass any", "click UI Root/DeleteForm/btn-confirm");
         Assert.Equal("CreateCharacter", Level());
         Assert.Empty(account.Characters);
+
+        // The Google-linked account has a password: a wrong one is refused.
+        Start("Ann:witch:0");
+        Run("google g-2", "click UI Root/btn-google", "click UI Root/ConflictForm/btn-server");
+        Assert.Contains("[alert] Wrong password", Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass nope", "click UI Root/DeleteForm/btn-confirm"));
+        Assert.Equal("Hero", Account.Instance.CurrentCharacter.Name);
     }
 
     [Fact]

@@ -61,14 +61,15 @@ public class StartTests
     [Fact]
     public void StoredTokenLogsTheSameAccountInAndCharactersLeadToMainMenu()
     {
-        string data = TempDir();
-        GameServer server = new GameServer();
-        GameHost.Boot(data, server);
+        string data = TempDir(), state = Path.Combine(data, "server-state.json");
+        GameHost.Boot(data, new GameServer(null, state));
         string id = Account.Instance.ID, token = Account.Instance.AuthenticationToken;
         Assert.True(Account.Instance.isGuest);
-        server.Accounts[0].Characters.Add(server.NewCharacter("Ann", "witch"));
+        GameHost.Execute("type UI Root/input-name Ann");
+        GameHost.Execute("click UI Root/btn-ok");
 
-        GameHost.Boot(data, server);
+        // A new start: the server reads its state back.
+        GameHost.Boot(data, new GameServer(null, state));
         Assert.Equal(id, Account.Instance.ID);
         Assert.False(double.IsNaN(Account.TimeDiff));
         Assert.Equal("Ann", Account.Instance.CurrentCharacter.Name);

@@ -1,6 +1,7 @@
 // Stand-in for the game server: not a rebuilt server, but an in-process one that keeps accounts and
-// characters in memory and answers each request ServerHelper makes with JSON of the shape the game
-// reads, computed from that state ("status", and "errors" on a refusal). It serves the config files
+// characters in memory (and in a state file when given one, see Server.State.cs) and answers each
+// request ServerHelper makes with JSON of the shape the game reads, computed from that state
+// ("status", and "errors" on a refusal). It serves the config files
 // from its data folder (setting GAME_SERVER_DATA, else GameServerData beside the program), listed in
 // settings.json with the game version and events. No anti-cheat, no payments, no real Google accounts.
 using System;
@@ -58,16 +59,19 @@ public partial class GameServer
         }
     }
 
-    public GameServer(string dataFolder = null)
+    /// <summary>A server on its data folder; with a state file that exists, its state is read back instead of seeded.</summary>
+    public GameServer(string dataFolder = null, string stateFile = null)
     {
         DataFolder = dataFolder ?? DefaultDataFolder;
+        StateFile = stateFile;
         Settings = Config("settings.json");
         foreach (MethodInfo m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
         {
             RouteAttribute route = m.GetCustomAttribute<RouteAttribute>();
             if (route != null) routes[route.Path] = m;
         }
-        Seed();
+        if (StateFile != null && File.Exists(StateFile)) LoadState();
+        else Seed();
     }
 
     public JSONObject Config(string file) { return new JSONObject(File.ReadAllText(Path.Combine(DataFolder, file))); }
@@ -89,6 +93,7 @@ public partial class GameServer
             ? Fail("Please log in again")
             : (JSONObject)handler.Invoke(this, new object[] { request });
         if (request.User != null) NoteQuestProgress(request.User);
+        if (StateFile != null) SaveState();
         return new WWWResponse(200, answer.ToString());
     }
 

@@ -78,7 +78,8 @@ public partial class GameServer
     [Route("character/delete")]
     JSONObject DeleteCharacter(ServerRequest r)
     {
-        if (r.User.Password == string.Empty || r["password"] != r.User.Password) return Fail("Wrong password");
+        // A guest has no password to check (the game refuses an empty field before asking).
+        if (r.User.Password != string.Empty && r["password"] != r.User.Password) return Fail("Wrong password");
         JSONObject character = Character(r.User, r["character_id"]);
         if (character == null) return Fail("No such character");
         r.User.Characters.Remove(character);
