@@ -59,7 +59,6 @@ public class JSONObject
     }
 
     public static JSONObject arr { get { return new JSONObject(Type.ARRAY); } }
-    public static JSONObject obj { get { return new JSONObject(Type.OBJECT); } }
 
     void CopyFrom(JSONObject o)
     {
@@ -91,8 +90,6 @@ public class JSONObject
     }
 
     // ---- access ----
-
-    public bool IsNull { get { return type == Type.NULL; } }
 
     public int Count { get { return list == null ? 0 : list.Count; } }
 
@@ -146,22 +143,12 @@ public class JSONObject
     public void SetField(string key, int value) { SetField(key, new JSONObject(value)); }
     public void SetField(string key, bool value) { SetField(key, new JSONObject(value)); }
 
-    public void RemoveField(string key)
-    {
-        int i;
-        while ((i = IndexOf(key)) >= 0) { keys.RemoveAt(i); list.RemoveAt(i); }
-    }
-
     public void Add(JSONObject value)
     {
         if (type == Type.NULL) { type = Type.ARRAY; list = new List<JSONObject>(); }
         if (type != Type.ARRAY) throw new InvalidOperationException("Add on a JSONObject of type " + type);
         list.Add(value ?? new JSONObject(Type.NULL));
     }
-    public void Add(string value) { Add(StringObject(value)); }
-    public void Add(float value) { Add(new JSONObject(value)); }
-    public void Add(int value) { Add(new JSONObject(value)); }
-    public void Add(bool value) { Add(new JSONObject(value)); }
 
     // True for any existing object (lets scripts write `if (json["x"])` / `if (!json)`).
     public static implicit operator bool(JSONObject o) { return !ReferenceEquals(o, null); }

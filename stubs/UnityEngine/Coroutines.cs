@@ -90,8 +90,6 @@ namespace UnityEngine
         }
 
         public void Stop(MonoBehaviour owner, string name) { StopWhere(r => ReferenceEquals(r.Owner, owner) && r.Name == name); }
-        public void Stop(MonoBehaviour owner, IEnumerator body) { StopWhere(r => ReferenceEquals(r.Owner, owner) && r.Body == body); }
-        public void Stop(MonoBehaviour owner, Coroutine handle) { StopWhere(r => ReferenceEquals(r.Owner, owner) && r.Handle == handle); }
         public void StopAll(MonoBehaviour owner) { StopWhere(r => ReferenceEquals(r.Owner, owner)); }
         void StopWhere(Predicate<Routine> match)
         {

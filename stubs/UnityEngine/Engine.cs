@@ -274,10 +274,6 @@ namespace UnityEngine
         {
             invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.Owner, owner) && i.Method == method);
-        }
         static void RunInvokes()
         {
             foreach (InvokeTimer i in invokes.ToArray())
@@ -329,18 +325,12 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
-
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
     public static class Application
     {
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get { return Engine.HasScene(loadedLevelName) ? SceneIndex(loadedLevelName) : -1; } }
         public static int targetFrameRate = -1;
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         /// <summary>A setting: GAME_PERSISTENT_DATA_PATH, else a folder under the user's data folder.</summary>
         public static string persistentDataPath = DefaultDataPath();
         /// <summary>Every address OpenURL was asked to open; nothing is opened.</summary>
@@ -354,18 +344,11 @@ namespace UnityEngine
             System.IO.Directory.CreateDirectory(p);
             return p;
         }
-        static int SceneIndex(string name)
-        {
-            for (int i = 0; ; i++) if (Engine.SceneName(i) == name) return i;
-        }
 
         public static void LoadLevel(string name) { Engine.QueueLoad(name, false, false); }
         public static void LoadLevel(int index) { LoadLevel(Engine.SceneName(index)); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false, true); }
-        public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneName(index)); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.QueueLoad(name, true, true); }
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return LoadLevelAdditiveAsync(Engine.SceneName(index)); }
-        public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true, false); }
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void Quit() { quitRequested = true; }
     }
@@ -376,8 +359,6 @@ namespace UnityEngine
         public static int height = 720;
         public static int sleepTimeout;
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     /// <summary>Assets built on first load by the builder registered for their path.</summary>
     public static class Resources
@@ -407,7 +388,6 @@ namespace UnityEngine
             GameObject go = asset as GameObject;
             return go != null && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
         }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
     }
 
@@ -415,7 +395,6 @@ namespace UnityEngine
     {
         /// <summary>Where log lines go; null drops them.</summary>
         public static System.IO.TextWriter Out = Console.Error;
-        public static void Log(object message) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
         public static void LogException(Exception e)
@@ -459,13 +438,9 @@ namespace UnityEngine
         }
         static void Set(string key, string value) { Values[key] = value; Save(); }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static int GetInt(string key, int defaultValue = 0) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key, float defaultValue = 0) { string v; float r; return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
     }

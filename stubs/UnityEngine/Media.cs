@@ -7,16 +7,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 5 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum PlayMode { StopSameLayer = 0 }
 
     /// <summary>Missing art: a clip is only a name and a length.</summary>
     public class AnimationClip : Object
     {
         public float length;
         public WrapMode wrapMode;
-        public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
     }
 
@@ -26,21 +25,14 @@ namespace UnityEngine
         public AnimationClip clip;
         public float speed = 1f;
         public float time;
-        public float weight = 1f;
         public WrapMode wrapMode;
         public bool enabled;
         public float length { get { return clip.length; } }
-        public float normalizedTime
-        {
-            get { return clip.length > 0 ? time / clip.length : 1f; }
-            set { time = value * clip.length; }
-        }
     }
 
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         WrapMode m_WrapMode;
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         readonly List<AnimationState> queue = new List<AnimationState>();
@@ -62,13 +54,10 @@ namespace UnityEngine
             states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_WrapMode };
             if (this.clip == null) this.clip = clip;
         }
-        public int GetClipCount() { return states.Count; }
 
         public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.enabled) return true; return false; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
-        public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(PlayMode mode) { return Play(); }
         public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
         /// <summary>Stops the others and drops the queue; a state already playing keeps its time.</summary>
         public bool Play(string name, PlayMode mode)
@@ -81,8 +70,6 @@ namespace UnityEngine
             return true;
         }
         public void CrossFade(string name) { Play(name); }
-        public void CrossFade(string name, float fadeLength) { Play(name); }
-        public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
 
         /// <summary>Plays after every playing state has finished; at once when nothing plays.</summary>
         public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers); }
@@ -95,13 +82,8 @@ namespace UnityEngine
             return s;
         }
         public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
-        public AnimationState CrossFadeQueued(string name, float fadeLength) { return PlayQueued(name); }
-        public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode mode) { return PlayQueued(name, mode); }
 
         public void Stop() { queue.Clear(); foreach (AnimationState s in states.Values) { s.enabled = false; s.time = 0; } }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
-        public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-        public void Sample() { }
 
         internal void Advance(float dt)
         {
@@ -147,7 +129,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-        public AudioClip() { }
         public AudioClip(string name) { this.name = name; }
     }
 
@@ -155,35 +136,22 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake;
-        public bool mute;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool isPlaying { get; private set; }
         /// <summary>The last clip started, by Play or PlayOneShot.</summary>
         public AudioClip lastPlayed { get; private set; }
         public void Play() { isPlaying = clip != null; lastPlayed = clip; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { lastPlayed = c; }
-        public void PlayOneShot(AudioClip c, float volumeScale) { lastPlayed = c; }
     }
 
     public class ParticleSystem : Component
     {
-        public bool loop;
-        public float duration = 1f;
-        public bool enableEmission = true;
         public Color startColor = Color.white;
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
         public int playCount { get; private set; }
         public void Play() { isPlaying = true; playCount++; }
-        public void Play(bool withChildren) { Play(); }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void Clear() { }
-        public void Emit(int count) { playCount++; }
     }
 
     public class Renderer : Component
@@ -200,15 +168,12 @@ namespace UnityEngine
             }
             set { m_Instance = value; sharedMaterial = value; }
         }
-        public Material[] materials { get { return new Material[] { material }; } set { if (value.Length > 0) material = value[0]; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
@@ -218,7 +183,6 @@ namespace UnityEngine
         public int renderQueue = 2000;
         public Shader shader;
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name; mainTexture = source.mainTexture; color = source.color;
@@ -233,9 +197,7 @@ namespace UnityEngine
     }
     public class Texture2D : Texture
     {
-        public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 
     /// <summary>
@@ -244,10 +206,7 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 10f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main
@@ -282,6 +241,5 @@ namespace UnityEngine
         {
             return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
         }
-        public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
 }

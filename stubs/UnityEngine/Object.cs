@@ -55,7 +55,6 @@ namespace UnityEngine
             foreach (Object o in Engine.FindAll(typeof(T), false)) r.Add((T)o);
             return r.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindAll(type, false)).ToArray(); }
     }
 
     public sealed class GameObject : Object
@@ -80,13 +79,11 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
             get { return m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         internal bool IsLive { get { return !m_Destroyed && !m_IsAsset && activeInHierarchy; } }
 
         public void SetActive(bool value)
@@ -121,23 +118,12 @@ namespace UnityEngine
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string typeName)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == typeName) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             List<T> r = new List<T>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && c is T) r.Add((T)(object)c);
             return r.ToArray();
-        }
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
         }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -153,19 +139,15 @@ namespace UnityEngine
             foreach (Transform child in transform.Children) child.gameObject.CollectInChildren(r, includeInactive);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         /// <summary>
         /// Calls the method on every script of this object; a method without parameters is called
         /// too, dropping the value.
@@ -181,12 +163,6 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.Children)
-                if (child.gameObject.activeSelf) child.gameObject.BroadcastMessage(methodName, value, options);
         }
 
         /// <summary>Active objects only; a name with slashes is a path from a root.</summary>
@@ -204,13 +180,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.AllLiveObjects()) if (go.tag == tag) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> r = new List<GameObject>();
-            foreach (GameObject go in Engine.AllLiveObjects()) if (go.tag == tag) r.Add(go);
-            return r.ToArray();
-        }
     }
 
     public class Component : Object
@@ -224,24 +193,16 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public Collider collider { get { return m_GameObject.collider; } }
         public Renderer renderer { get { return m_GameObject.renderer; } }
         public AudioSource audio { get { return m_GameObject.audio; } }
         public Animation animation { get { return m_GameObject.animation; } }
         public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
-        public Camera camera { get { return m_GameObject.camera; } }
-        public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
 
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver) { m_GameObject.BroadcastMessage(methodName, value, options); }
 
         /// <summary>Called on the copy after Instantiate copied the serialized fields.</summary>
         internal virtual void OnCloned(Component source, Func<object, object> remap) { }
@@ -265,7 +226,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -282,17 +242,11 @@ namespace UnityEngine
             return Engine.Coroutines.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
         public void StopCoroutine(string methodName) { Engine.Coroutines.Stop(this, methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.Coroutines.Stop(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.Coroutines.Stop(this, routine); }
         public void StopAllCoroutines() { Engine.Coroutines.StopAll(this); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>Finds and calls script methods by name, private and inherited ones included.</summary>
@@ -341,10 +295,9 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

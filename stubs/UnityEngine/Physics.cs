@@ -11,18 +11,15 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+        FreezeRotationX = 16, FreezeRotationZ = 64,
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
         public float drag;
         public RigidbodyConstraints constraints;
@@ -43,9 +40,6 @@ namespace UnityEngine
             }
         }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
-        public void Sleep() { velocity = Vector3.zero; }
-        public void WakeUp() { }
 
         internal void Integrate(float dt)
         {
@@ -63,7 +57,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 

@@ -19,7 +19,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (m_Parent == newParent) return;
@@ -53,7 +52,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-        public int childCount { get { return Children.Count; } }
         public Transform GetChild(int index) { return Children[index]; }
         /// <summary>Walks over a copy, so children may be moved or destroyed during the loop.</summary>
         public IEnumerator GetEnumerator() { return new List<Transform>(Children).GetEnumerator(); }
@@ -72,18 +70,10 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
-        }
-        public void DetachChildren() { foreach (Transform c in new List<Transform>(Children)) c.parent = null; }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -98,8 +88,6 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -108,20 +96,14 @@ namespace UnityEngine
             Vector3 l = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.Self ? rotation * translation : translation;
         }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 
-        public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-        public void Rotate(Vector3 eulerAngles, Space relativeTo) { ApplyRotation(Quaternion.Euler(eulerAngles), relativeTo); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
         public void Rotate(Vector3 axis, float angle, Space relativeTo) { ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo); }
         void ApplyRotation(Quaternion q, Space relativeTo)
@@ -130,7 +112,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 d = worldPosition - position;

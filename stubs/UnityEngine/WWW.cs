@@ -39,7 +39,6 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public float progress { get { return isDone ? 1 : 0; } }
         public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public Texture2D texture { get { return new Texture2D(1, 1); } }
@@ -72,15 +71,5 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         public void AddField(string fieldName, string value) { fields[fieldName] = value ?? string.Empty; }
-        public void AddField(string fieldName, int value) { fields[fieldName] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-        public byte[] data
-        {
-            get
-            {
-                List<string> parts = new List<string>();
-                foreach (KeyValuePair<string, string> kv in fields) parts.Add(Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value));
-                return Encoding.UTF8.GetBytes(string.Join("&", parts.ToArray()));
-            }
-        }
     }
 }
