@@ -24,10 +24,6 @@ namespace Host
         public static string Boot(string persistentDataPath = null, GameServer server = null, bool serverOn = true)
         {
             Engine.Reset();
-            // A new start in the same process: no account yet, and no loading screen left waiting.
-            typeof(LoadingScene).GetField("oneTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            typeof(Account).GetField("instanceAccount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            Account.TimeDiff = double.NaN;
             if (persistentDataPath != null)
             {
                 System.IO.Directory.CreateDirectory(persistentDataPath);

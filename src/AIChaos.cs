@@ -19,7 +19,7 @@ public class AIChaos : MonoBehaviour
         if (m_Points >= ChaosSystem.MAX_CHAOS_POINT)
         {
             m_Active = true;
-            StartCoroutine(ChaosSystem.ChaosMode(m_Player != null ? m_Player : GetComponent<Player>(), this));
+            StartCoroutine(ChaosSystem.ChaosMode(m_Player, this));
         }
     }
 
@@ -27,7 +27,7 @@ public class AIChaos : MonoBehaviour
     {
         if (m_Active)
         {
-            ChaosSystem.EndChaos(m_Player != null ? m_Player : GetComponent<Player>());
+            ChaosSystem.EndChaos(m_Player);
         }
         m_Active = false;
         m_Points = 0;

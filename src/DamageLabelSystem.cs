@@ -13,11 +13,7 @@ public class DamageLabelSystem : MonoSingleton<DamageLabelSystem>
 
     public void GenerateLabel(string text, Vector3 position, float scale)
     {
-        if (m_Container == null)
-        {
-            m_Container = new GameObject("DamageLabels").transform;
-        }
-        GameObject label = m_LabelPrefab != null ? PoolManager.Spawn(m_LabelPrefab) : new GameObject("DamLabel", typeof(UILabel));
+        GameObject label = PoolManager.Spawn(m_LabelPrefab);
         label.transform.parent = m_Container;
         label.GetComponent<UILabel>().text = text;
         label.transform.localScale = Vector3.one * scale;

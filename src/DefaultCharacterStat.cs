@@ -18,11 +18,11 @@ public class DefaultCharacterStat : MonoBehaviour {
     {
 		JSONObject obj = ModelCharacter.AllCharacterConfigs[CreateCharacterLogic.CurrentCharacterType.ToString().ToLower()];
         // Only the first info entry is shown. The last five values are fractions shown as
-        // percentages to one decimal, e.g. 0.15 becomes "15%". Line order must match the label layout.
+        // percentages, e.g. 0.15 becomes "15%". Line order must match the label layout.
         string _statStr = obj["info"][0]["hp"].f+"\n"+ obj["info"][0]["mana"].f+"\n"+ obj["info"][0]["attack_damage"].f+"\n"+
-                obj["info"][0]["defend"].f+"\n"+ (obj["info"][0]["critical_rate"].f*100).ToString("0.#")+"%\n"+
-                (obj["info"][0]["critical_mult"].f*100).ToString("0.#")+"%\n"+ (obj["info"][0]["dodge"].f*100).ToString("0.#")+"%\n"+
-                (obj["info"][0]["break"].f*100).ToString("0.#")+"%\n"+ (obj["info"][0]["unbreak"].f*100).ToString("0.#")+"%";
+                obj["info"][0]["defend"].f+"\n"+ (obj["info"][0]["critical_rate"].f*100).ToString("G7")+"%\n"+
+                (obj["info"][0]["critical_mult"].f*100).ToString("G7")+"%\n"+ (obj["info"][0]["dodge"].f*100).ToString("G7")+"%\n"+
+                (obj["info"][0]["break"].f*100).ToString("G7")+"%\n"+ (obj["info"][0]["unbreak"].f*100).ToString("G7")+"%";
 
         m_StatLabel.text = _statStr;
         // The description is picked by the localized "lang" string used as a key.

@@ -130,10 +130,7 @@ public class Player : Character
 
     protected virtual void LoadAvatar()
     {
-        if (m_Skin != null && m_Skin.GetComponent<PlayerAvatarLoader>() != null)
-        {
-            m_Skin.GetComponent<PlayerAvatarLoader>().LoadAvatar(Data.Items.CharacterAvatarEquipped);
-        }
+        m_Skin.GetComponent<PlayerAvatarLoader>().LoadAvatar(Data.Items.CharacterAvatarEquipped);
     }
 
     /// <summary>
@@ -151,15 +148,7 @@ public class Player : Character
         {
             m_WeaponCollider = weapon.collider;
             m_WeaponAudio = weapon.audio;
-            Weapon hit = weapon.GetComponent<Weapon>();
-            if (hit != null)
-            {
-                hit.user = this;
-            }
-        }
-        if (m_WeaponAudio == null)
-        {
-            m_WeaponAudio = m_Audio;
+            weapon.GetComponent<Weapon>().user = this;
         }
     }
 
@@ -340,10 +329,7 @@ public class Player : Character
         {
             WeaponEffects[i].Play();
         }
-        if (Sound != null)
-        {
-            m_WeaponAudio.PlayOneShot(AtkOrder % 2 == 1 ? Sound.audioAtk1 : Sound.audioAtk2);
-        }
+        m_WeaponAudio.PlayOneShot(AtkOrder % 2 == 1 ? Sound.audioAtk1 : Sound.audioAtk2);
     }
 
     protected virtual void OnAttackState()
@@ -379,14 +365,14 @@ public class Player : Character
                 Move(SlideDirection, GetSetting().SpeedSlide, true, SlideDirection);
                 DoAction("dash", WrapMode.Once, false);
                 Slide.Play();
-                if (Sound != null) m_Audio.PlayOneShot(Sound.audioSlide);
+                m_Audio.PlayOneShot(Sound.audioSlide);
                 break;
             case CharState.GetHit:
                 Move(m_CurrentDirection, 0);
                 DoAction("break", WrapMode.Once, false);
                 m_EnableAttack = false;
                 m_DisableAttackTime = m_Animation["break"] != null ? m_Animation["break"].length / m_Animation["break"].speed : 0.5f;
-                if (Sound != null) m_Audio.PlayOneShot(Sound.audioBreak);
+                m_Audio.PlayOneShot(Sound.audioBreak);
                 BreakEffect();
                 break;
             case CharState.PreSkill:
@@ -520,7 +506,7 @@ public class Player : Character
             m_CurrentMP = MaxMP;
             UpdateHpBar();
             UpdateMpBar();
-            if (Sound != null) m_Audio.PlayOneShot(Sound.audioLvUp);
+            m_Audio.PlayOneShot(Sound.audioLvUp);
             MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ffd700]LEVEL UP[-]", CurrentPosition, 1.5f);
         }
     }
@@ -563,7 +549,7 @@ public class Player : Character
         SetState(CharState.PreSkill);
         string clip = "pre-" + m_CurSkillData.SpriteName.ConvertName();
         DoAction(clip, WrapMode.Once, false);
-        if (Sound != null) m_Audio.PlayOneShot(Sound.audioSkill);
+        m_Audio.PlayOneShot(Sound.audioSkill);
         return m_Animation[clip] != null ? m_Animation[clip].length : 0.3f;
     }
 
@@ -577,23 +563,19 @@ public class Player : Character
     {
         SetState(CharState.Dead);
         m_EnableAttack = false;
-        if (Sound != null) m_Audio.PlayOneShot(Sound.audioDie);
-        if (Slide != null) Slide.Stop();
+        m_Audio.PlayOneShot(Sound.audioDie);
+        Slide.Stop();
     }
 
     public IEnumerator PlayHealEffect(float duration)
     {
-        if (m_HealEffect != null) m_HealEffect.Play();
+        m_HealEffect.Play();
         yield return new WaitForSeconds(duration);
-        if (m_HealEffect != null) m_HealEffect.Stop();
+        m_HealEffect.Stop();
     }
 
     public void PlayWalkingEffect(bool value)
     {
-        if (m_GOAudioFootsteps == null)
-        {
-            return;
-        }
         if (value && !m_GOAudioFootsteps.isPlaying)
         {
             m_GOAudioFootsteps.loop = true;

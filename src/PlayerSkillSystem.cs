@@ -14,14 +14,6 @@ public class PlayerSkillSystem : MonoBehaviour
     /// </summary>
     bool m_AddTrigger;
 
-    void Awake()
-    {
-        if (m_Player == null)
-        {
-            m_Player = GetComponent<Player>();
-        }
-    }
-
     void Update()
     {
         for (int i = 0; i < m_CdTime.Length; i++)

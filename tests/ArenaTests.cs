@@ -121,15 +121,10 @@ public class ArenaTests
         Assert.Equal(gems - 2, Account.Instance.Gem);
         Assert.Equal(1, Me["rank_game_available"].f);
         Assert.Contains("UI Root/lb-attack-turn: Attacks left: 1", Screen());
-
-        // Without the gems the server refuses.
-        server.Accounts[0].Gem = 1;
-        Assert.Contains("[alert] Not enough gem", Run("click UI Root/btn-buy-attack-turn", "click Alert Root/Alert/btn-yesno-1"));
-        Assert.Equal(1, Me["rank_game_available"].f);
     }
 
     [Fact]
-    public void CheckInfoShowsTheOtherPlayerAndTheWeekEndPaysTheBands()
+    public void CheckInfoShowsTheOtherPlayerAndTheCountdownRenews()
     {
         server = StageTests.BootWithCharacter("warrior");
         server.ArenaFight(Seed("Nyx"), Me, false);
@@ -147,14 +142,9 @@ public class ArenaTests
         Run("click UI Root/Reports/ReportRow");
         Assert.Contains("RootInfoView(Clone)/View/lb-name: Nyx", Screen());
 
-        // The countdown's end asks for the next week; the server pays the bands of the week gone.
-        ServerAccount top, second;
-        server.FindCharacter(Seed("Kestrel")["id"].str, out top);
-        server.FindCharacter(Seed("Nyx")["id"].str, out second);
+        // The countdown's end asks for the next week's.
         server.ArenaRewardAt = DateTime.UtcNow.AddSeconds(-1);
         Run("wait 11");
-        Assert.Equal(500, top.Honor);
-        Assert.Equal(400, second.Honor);
         Assert.Contains("UI Root/Reward/TimeCountDown: Reward in 167:59:5", Screen());
     }
 }

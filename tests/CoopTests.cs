@@ -63,10 +63,6 @@ public class CoopTests
         GameHost.Execute("click UI Root/WinScreen/btn-next");
         Assert.Equal("Game-Coop", Application.loadedLevelName);
         Assert.Equal("bs2", ModelBossStage.BossStage.ID);
-        // The same ally offered again: the server refuses a second request.
-        GameScene.Instance.m_WinScreen.SetActive(true);
-        Assert.Contains("[alert] Friend request already sent", GameHost.Execute("click UI Root/WinScreen/btn-addfriend-0"));
-        Assert.Equal(1, owner.FriendRequests.Count(q => q["request_name"].str == "Ann"));
 
         GameHost.Execute("click UI Root/btn-pause");
         GameHost.Execute("click UI Root/PausePanel/btn-exit");

@@ -11,7 +11,7 @@ public class MapTests
     static ServerAccount EnterMap(System.Action<ServerAccount> before = null, float waitFirst = 0)
     {
         server = new GameServer();
-        GameHost.Boot(StartTests.TempDir(), server);
+        StartTests.Boot(StartTests.TempDir(), server);
         ServerAccount user = server.Accounts[0];
         user.Characters.Add(server.NewCharacter("Ann", "witch"));
         JSONObject characters = JSONObject.arr;

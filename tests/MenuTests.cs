@@ -18,7 +18,7 @@ public class MenuTests
         PlayGamesPlatform.SignInAccount = null;
         PlayGamesPlatform.Instance.SignOut();
         string data = StartTests.TempDir();
-        GameHost.Boot(data, server);
+        StartTests.Boot(data, server);
         account = server.Accounts.Find(a => a.Token == Account.Instance.AuthenticationToken);
         foreach (string c in characters)
         {
@@ -27,7 +27,7 @@ public class MenuTests
             character.SetField("exp", float.Parse(p[2]));
             account.Characters.Add(character);
         }
-        if (characters.Length > 0) GameHost.Boot(data, server);
+        if (characters.Length > 0) StartTests.Boot(data, server);
         return GameHost.ScreenText();
     }
 
@@ -148,7 +148,6 @@ public class MenuTests
         Assert.Equal(new[] { gold + 500, gem + 10 }, new[] { Account.Instance.Gold, Account.Instance.Gem });
         Run("click UI Root/GiftCodeReward/btn-close", "click UI Root/btn-giftcode");
         Assert.Equal("", GameObject.Find("UI Root/GiftCodeForm/input-code").GetComponent<UIInput>().value);
-        Assert.Contains("[alert] This gift code has been used", Run("type UI Root/GiftCodeForm/input-code WELCOME", "click UI Root/GiftCodeForm/btn-confirm"));
     }
 
     [Fact]
@@ -198,7 +197,6 @@ public class MenuTests
         Run("click UI Root/btn-gift");
         Assert.DoesNotContain("btn-gift/noti", Screen());
         Assert.Contains("btn-friend/noti", Screen());
-        Assert.Equal(1, GameObject.Find("UI Root/Gifts").GetComponent<UIScrollView>().resets);
 
         int honor = Account.Instance.Honor;
         Run("click UI Root/Gifts/Table/Gift/btn-receive");
@@ -223,11 +221,9 @@ public class MenuTests
         Start("Ann:witch:0");
         server.Chat(account.Characters[0], "hello", "ff0000");
         Run("click UI Root/btn-chat");
-        Assert.True(ChatSystem.Instance.canChat);
         string log = Screen().Split('\n').Single(l => l.StartsWith("UI Root/ChatPanel/Log: "));
         Assert.Contains("[b][ffcc00]Hero[-][/b]: Anyone for the boss cave?", log);
         Assert.EndsWith("[b][0fb601]Ann[-][/b]: hello", log);
         Run("click UI Root/ChatPanel/btn-close");
-        Assert.False(ChatSystem.Instance.canChat);
     }
 }

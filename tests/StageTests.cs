@@ -12,9 +12,9 @@ public class StageTests
     {
         GameServer server = new GameServer();
         string data = StartTests.TempDir();
-        GameHost.Boot(data, server);
+        StartTests.Boot(data, server);
         server.Accounts[0].Characters.Add(server.NewCharacter("Ann", classKey));
-        GameHost.Boot(data, server);
+        StartTests.Boot(data, server);
         Random.InitState(7);
         return server;
     }
@@ -224,19 +224,26 @@ public class StageTests
     [Fact]
     public void KillsDropItemsFromTheWaveBudget()
     {
-        BootWithCharacter("warrior");
+        GameServer server = BootWithCharacter("warrior");
         GameHost.Execute("go Game-Forest");
         WaveData wave = ModelScene.Scene.CurrentWave;
         int budget = wave.ItemNumber.Values.Sum();
+        // A seed whose two drops are HP and gold.
+        Random.InitState(1);
         for (int i = 0; i < 2; i++) ItemManager.Instance.GenerateItem(new Vector3(20 + i, 0, 20));
         Assert.Equal(budget - 2, wave.ItemNumber.Values.Sum());
         GameHost.Execute("wait 1");
-        Assert.Equal(2, ItemManager.Instance.itemsList.Count(item => item.gameObject.activeSelf));
+        Assert.Equal(new[] { "Gold", "HP" }, ItemManager.Instance.itemsList.Select(item => item.name).OrderBy(n => n));
 
-        // Standing on a drop eats it: gold counts toward the finish, HP heals.
+        // Standing on a drop eats it: HP heals, gold counts toward the finish.
         Hero.CurrentHP = 1;
         foreach (Transform item in ItemManager.Instance.itemsList.ToArray()) item.localPosition = Hero.CurrentPosition;
         GameHost.Execute("wait 1");
         Assert.Empty(ItemManager.Instance.itemsList);
+        Assert.True(Hero.CurrentHP > 1);
+        int gold = server.Accounts[0].Gold;
+        RewardSystem.Instance.Finish();
+        GameHost.RunUntilIdle(0.1f);
+        Assert.Equal(gold + ModelScene.Scene.RewardGold + ModelItemInGame.ItemIndicator["Gold"], server.Accounts[0].Gold);
     }
 }

@@ -1,17 +1,45 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
+using Xunit.Sdk;
+
+[assembly: DeleteTempDirs]
+
+/// <summary>Deletes the folders TempDir made once each test ends.</summary>
+public class DeleteTempDirsAttribute : BeforeAfterTestAttribute
+{
+    public override void After(MethodInfo methodUnderTest)
+    {
+        foreach (string dir in StartTests.Made) Directory.Delete(dir, true);
+        StartTests.Made.Clear();
+    }
+}
 
 /// <summary>J1-J3: start and config, login, alerts, through the host's scenes and the server stand-in.</summary>
 public class StartTests
 {
+    /// <summary>The folders made for the test that runs; deleted when it ends.</summary>
+    public static readonly List<string> Made = new List<string>();
+
     public static string TempDir()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        Made.Add(dir);
         return dir;
+    }
+
+    /// <summary>The host's start, as a new program: no account yet, and no loading screen left waiting.</summary>
+    public static string Boot(string data, GameServer server, bool serverOn = true)
+    {
+        typeof(LoadingScene).GetField("oneTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        typeof(Account).GetField("instanceAccount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Account.TimeDiff = double.NaN;
+        return GameHost.Boot(data, server, serverOn);
     }
 
     /// <summary>A copy of the server's data folder with its settings.json edited.</summary>
@@ -31,7 +59,7 @@ public class StartTests
     {
         string data = TempDir();
         GameServer server = new GameServer();
-        string output = GameHost.Boot(data, server);
+        string output = StartTests.Boot(data, server);
 
         Assert.Contains("[hud] Check data version...", output);
         Assert.Contains("[hud] Download 0\\10", output);
@@ -51,10 +79,10 @@ public class StartTests
 
         // A changed cached file is downloaded again; the others are read back.
         File.AppendAllText(Path.Combine(data, "scene.json"), " ");
-        output = GameHost.Boot(data, server);
+        output = StartTests.Boot(data, server);
         Assert.Contains("[hud] Download 0\\1", output);
         Assert.DoesNotContain("Download 1\\", output);
-        output = GameHost.Boot(data, server);
+        output = StartTests.Boot(data, server);
         Assert.DoesNotContain("Download", output);
     }
 
@@ -62,14 +90,14 @@ public class StartTests
     public void StoredTokenLogsTheSameAccountInAndCharactersLeadToMainMenu()
     {
         string data = TempDir(), state = Path.Combine(data, "server-state.json");
-        GameHost.Boot(data, new GameServer(null, state));
+        StartTests.Boot(data, new GameServer(null, state));
         string id = Account.Instance.ID, token = Account.Instance.AuthenticationToken;
         Assert.True(Account.Instance.isGuest);
         GameHost.Execute("type UI Root/input-name Ann");
         GameHost.Execute("click UI Root/btn-ok");
 
         // A new start: the server reads its state back.
-        GameHost.Boot(data, new GameServer(null, state));
+        StartTests.Boot(data, new GameServer(null, state));
         Assert.Equal(id, Account.Instance.ID);
         Assert.False(double.IsNaN(Account.TimeDiff));
         Assert.Equal("Ann", Account.Instance.CurrentCharacter.Name);
@@ -77,7 +105,7 @@ public class StartTests
         Assert.Equal("MainMenu", Level());
 
         // A token the server does not know is dropped, and a new guest comes in after the alert.
-        GameHost.Boot(data, new GameServer());
+        StartTests.Boot(data, new GameServer());
         Assert.Contains("Alert Root/Alert/Label: Wrong email or token", GameHost.ScreenText());
         GameHost.Execute("click Alert Root/Alert/btn-ok");
         Assert.NotEqual(token, Account.Instance.AuthenticationToken);
@@ -87,7 +115,7 @@ public class StartTests
     [Fact]
     public void WithoutServerTheAlertRetriesOnOk()
     {
-        string output = GameHost.Boot(TempDir(), new GameServer(), false);
+        string output = StartTests.Boot(TempDir(), new GameServer(), false);
         Assert.Contains("[alert] Connection to server failed", output);
         Assert.Equal("Login", Level());
         GameHost.Execute("server on");
@@ -98,7 +126,7 @@ public class StartTests
     [Fact]
     public void NewerGameVersionShowsTheNewVersionAlert()
     {
-        string output = GameHost.Boot(TempDir(), new GameServer(ServerData(s => s.Replace("\"game_version\": 10", "\"game_version\": 11"))));
+        string output = StartTests.Boot(TempDir(), new GameServer(ServerData(s => s.Replace("\"game_version\": 10", "\"game_version\": 11"))));
         Assert.Contains("[alert] " + Constants.STRING_NEW_VERSION, output);
         GameHost.Execute("click Alert Root/Alert/btn-ok");
         Assert.True(Application.quitRequested);
@@ -109,7 +137,7 @@ public class StartTests
     {
         string data = Path.Combine(TempDir(), "data");
         GameServer server = new GameServer(ServerData(s => s.Replace("\"files\": [", "\"files\": [\"../outside.json\", ")));
-        GameHost.Boot(data, server, false);
+        StartTests.Boot(data, server, false);
         WWW.Server = server.Handle;
         string error = null;
         ConfigLoader loader = UnityEngine.Object.FindObjectOfType<ConfigLoader>();
@@ -124,7 +152,7 @@ public class StartTests
 
     static void Alert(Action show)
     {
-        GameHost.Boot(TempDir(), new GameServer());
+        StartTests.Boot(TempDir(), new GameServer());
         show();
         GameHost.RunUntilIdle(0.1f);
     }
