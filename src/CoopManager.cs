@@ -121,6 +121,7 @@ public class CoopManager : MonoSingleton<CoopManager>
                 (Instantiate(
                     Resources.Load(Constants.ENEMY_PREFABS + bossName, typeof(GameObject))) as GameObject)
                 .GetComponent<Enemy>();
+            _boss.name = bossName;
             
             _boss.Level = ModelBossStage.BossStage.BossLevel;
             // Boss HP is scaled by 1.5 before it is summed into totalBossHP, e.g. 1000 becomes

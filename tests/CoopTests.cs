@@ -23,6 +23,7 @@ public class CoopTests
     public void CaveLeadsToACoopStageWonWithAlliesThenToTheNextStage()
     {
         GameServer server = StageTests.BootWithCharacter("warrior");
+        GameHost.Execute("go Map");
         GameHost.Execute("go BossCave");
         Assert.Equal("bs1", ModelBossStage.BossStage.ID);
         Assert.Equal(new[] { CharacterClassType.WARRIOR, CharacterClassType.WITCH }, ModelAlly.Instance.Allies.Select(a => a.ClassType));
@@ -52,6 +53,7 @@ public class CoopTests
         Assert.Contains("UI Root/WinScreen/lb-gold: +300", GameHost.ScreenText());
         Assert.Equal(gold + 300, Account.Instance.Gold);
         Assert.Equal("bs2", ModelBossStage.MaxBossStage);
+        Assert.Equal(1, server.Accounts[0].QuestCount["q3"]);
 
         ServerAccount owner;
         string friend = ModelAlly.Instance.Allies[0].Name;
