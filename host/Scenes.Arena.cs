@@ -39,9 +39,9 @@ namespace Host
             scene.m_lbAttackTurn = Label(ui, "lb-attack-turn");
             LabelButton(ui, "btn-buy-attack-turn", "EngagementBuyAttackTurnBtn", "Buy attack");
 
-            // The frame's script listens from the start; the frame itself shows on a fight.
-            EngagementFindOpponentFrame find = Go("FindOpponent", ui).Add<EngagementFindOpponentFrame>();
-            GameObject frame = Go("Frame", find.gameObject, false);
+            // The frame and its script wake on the first fight.
+            GameObject frame = Go("Frame", Go("FindOpponent", ui), false);
+            EngagementFindOpponentFrame find = frame.Add<EngagementFindOpponentFrame>();
             find.m_OpponentRows = new List<GameObject>();
             for (int i = 1; i <= 3; i++)
             {

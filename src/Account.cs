@@ -30,7 +30,7 @@ public class Account
     public bool rated;
 
     /// <summary>
-    /// Experience earned but not yet committed. CalculateLevelFromEXP adds it to every lookup, and
+    /// Experience earned but not yet committed. The current character's level lookups add it, and
     /// SaveEXP moves it into the current character.
     /// </summary>
     public float tmpEXP;
@@ -82,7 +82,7 @@ public class Account
             cs.EXP = obj["exp"].f;
             // The upper-cased English class name must match a CharacterClassType member exactly,
             // or Enum.Parse throws.
-            cs.ClassType = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), obj["class_type"]["en"].str.ToUpper());
+            cs.ClassType = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), obj["class_type"]["en"].str.ToUpperInvariant());
 
             cs.RefillTime = new DateTime((int)obj["energy_will_be_full_at"]["year"].f, (int)obj["energy_will_be_full_at"]["month"].f, (int)obj["energy_will_be_full_at"]["day"].f, (int)obj["energy_will_be_full_at"]["hour"].f, (int)obj["energy_will_be_full_at"]["min"].f, (int)obj["energy_will_be_full_at"]["sec"].f, DateTimeKind.Utc);
             cs.BonusStamina = (int)obj["bonus_energy"].f;

@@ -225,7 +225,13 @@ public class AlertView : MonoBehaviour
         {
             Messenger.Broadcast<bool>(Constants.NOTIFICATION_ALERT_SET_ACTIVE, false);
 
-            switch (m_AlertBtnType)
+            AlertButtonType btnType = m_AlertBtnType;
+            // Reset before the callback, so a second outside click does nothing until another alert
+            // is shown, and an alert the callback shows keeps its own types.
+            m_AlertType = AlertType.None;
+            m_AlertBtnType = AlertButtonType.None;
+
+            switch (btnType)
             {
                 case AlertButtonType.YesNo:
                     CancelBtnClicked();
@@ -234,10 +240,6 @@ public class AlertView : MonoBehaviour
                     OkBtnClicked();
                     break;
             }
-
-            // Reset so a second outside click does nothing until another alert is shown.
-            m_AlertType = AlertType.None;
-            m_AlertBtnType = AlertButtonType.None;
         }
     }
 }

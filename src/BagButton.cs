@@ -11,10 +11,14 @@ public class BagButton : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // These listeners are never removed, so a destroyed button would still be in the Messenger
-        // list.
         Messenger.AddListener<bool, string>(Constants.NOTIFICATION_DISABLE_BAG_BUTTON, Disable);
         Messenger.AddListener(Constants.NOTIFICATION_DISABLE_ALL_BAG_BUTTON,DisableAll);
+    }
+
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<bool, string>(Constants.NOTIFICATION_DISABLE_BAG_BUTTON, Disable);
+        Messenger.RemoveListener(Constants.NOTIFICATION_DISABLE_ALL_BAG_BUTTON,DisableAll);
     }
 
     void OnClick()

@@ -28,7 +28,7 @@ public class BossCaveScene : MonoBehaviour
             {
                 CharacterStruct ally = new CharacterStruct();
                 ally.CharacterID = allyJSON["id"].str;
-                ally.ClassType = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), allyJSON["class_type"]["en"].str.ToUpper());
+                ally.ClassType = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), allyJSON["class_type"]["en"].str.ToUpperInvariant());
                 ModelAlly.Instance.Allies.Add(ally);
             }
             ModelAlly.Instance.PopulateAllies(requestJSON["allies"]);

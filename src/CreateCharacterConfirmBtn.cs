@@ -56,7 +56,7 @@ public class CreateCharacterConfirmBtn : MonoBehaviour
                             newChar.CharacterID = requestJSON["character"]["id"].str;
                             // The upper-cased English class name must match a CharacterClassType
                             // name, or Enum.Parse throws.
-                            newChar.ClassType = (CharacterClassType) Enum.Parse(typeof(CharacterClassType), requestJSON["character"]["class_type"]["en"].str.ToUpper());
+                            newChar.ClassType = (CharacterClassType) Enum.Parse(typeof(CharacterClassType), requestJSON["character"]["class_type"]["en"].str.ToUpperInvariant());
                             // Numbers arrive as floats and are truncated to int.
                             newChar.Rank = (int)requestJSON["character"]["rank"].f;
                             newChar.ArenaGamePlayed = (int)requestJSON["character"]["rank_game_played"].f;

@@ -4,7 +4,11 @@ using System.Collections.Generic;
 public class EngagementFindOpponentFrame : MonoBehaviour {
     public List<GameObject> m_OpponentRows;
 
-    void Start()
+    /// <summary>
+    /// Listens from Awake, which runs when the fight button first activates the frame, before it
+    /// broadcasts the opponents; Start would come only in the next frame.
+    /// </summary>
+    void Awake()
     {
         Messenger.AddListener<JSONObject>(Constants.NOTIFICATION_ENGAGEMENT_POPULATE_OPPONENT_ROW, PopulateOpponentRows);
     }

@@ -89,6 +89,7 @@ public class EngagementReward : MonoBehaviour {
                                             {
                                                     Application.LoadLevel("MainMenu");
                                             });
+                return;
             }
             Messenger.Broadcast<JSONObject>(Constants.NOTIFICATION_ENGAGEMENT_UPDATE_REWARD_LABEL, requestJSON["rewards"]);
         });

@@ -173,15 +173,18 @@ public class MainMenu : MonoBehaviour {
 			}
 		}
 
-		// Clears each used slot's avatar before creating the one for that character's class.
-		for (int i = 0; i < Account.Instance.AllCharactersInfo.Count; i++) {
+		// Clears every slot's avatar, then creates one for each used slot's character class.
+		for (int i = 0; i < m_CharacterSlot.Length; i++) {
 			foreach (Transform child in m_CharacterSlot[i].transform) {
 				Destroy(child.gameObject);
+			}
+			if (i >= Account.Instance.AllCharactersInfo.Count) {
+				continue;
 			}
 
 			// A missing prefab or avatar component throws and is ignored, leaving the slot empty.
 			try {
-				Transform avatar = Resources.Load("Prefabs/CharacterMainMenu/" + Account.Instance.AllCharactersInfo[i].ClassType.ToString().ToLower(), typeof(Transform)) as Transform;
+				Transform avatar = Resources.Load("Prefabs/CharacterMainMenu/" + Account.Instance.AllCharactersInfo[i].ClassType.ToString().ToLowerInvariant(), typeof(Transform)) as Transform;
 				Transform ava = Instantiate(avatar) as Transform;
 				ava.parent = m_CharacterSlot[i].transform;
 				ava.localPosition = avatar.position;

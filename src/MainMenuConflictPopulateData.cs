@@ -50,6 +50,11 @@ public class MainMenuConflictPopulateData : MonoBehaviour {
 				});
 				return;
 			}
+			if (requestJSON["status"].str != "success") {
+				MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
+				Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+				return;
+			}
 			
 			//success
 			PlayerPrefsX.SetString("email", requestJSON["email"].str);

@@ -35,7 +35,7 @@ public class ModelAlly
 		{
 			JSONObject allyJSON = alliesJSON[i];
 
-			int index = 0;
+			int index = -1;
 
 			for (int j = 0; j < Allies.Count; j++)
 			{
@@ -44,6 +44,10 @@ public class ModelAlly
 					index = j;
 					break;
 				}
+			}
+			if (index < 0)
+			{
+				continue;
 			}
 
 			Allies[index].Name = allyJSON["name"].str;

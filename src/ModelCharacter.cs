@@ -12,7 +12,7 @@ public class ModelCharacter
 
     public void ReloadCurrentPlayerData()
     {
-        CurrentConfig.Level = CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP);
+        CurrentConfig.Level = CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP + Account.Instance.tmpEXP);
         // MaxEXP is the current level's threshold and MinEXP is the previous one, with 0 below the
         // first.
         CurrentConfig.MaxEXP = (int)CharacterExpArray[CurrentConfig.Level].f;
@@ -35,14 +35,14 @@ public class ModelCharacter
     }
 
     /// <summary>
-    /// Pending tmpEXP is included in the lookup. With thresholds [100, 250, 450], 120 gives level
-    /// 1. At 450 or more, the result is capped at the last index, 2.
+    /// With thresholds [100, 250, 450], 120 gives level 1. At 450 or more, the result is capped at
+    /// the last index, 2.
     /// </summary>
     public static int CalculateLevelFromEXP(float exp)
     {
         for (int i = 0; i < CharacterExpArray.list.Count; i++)
         {
-            if (exp + Account.Instance.tmpEXP < CharacterExpArray[i].f)
+            if (exp < CharacterExpArray[i].f)
             {
                 return i;
             }
@@ -53,8 +53,8 @@ public class ModelCharacter
     static void GetConfig(CharacterClassType type, int level, ref PlayerData pd)
     {
         // The class is keyed by its lower-cased enum name, and the info array is zero-based, so
-        // level 1 reads entry 0.
-        JSONObject thisConfig = AllCharacterConfigs[type.ToString().ToLower()]["info"][level - 1];
+        // level 1 reads entry 0, as does level 0 below the first threshold.
+        JSONObject thisConfig = AllCharacterConfigs[type.ToString().ToLowerInvariant()]["info"][Mathf.Max(level, 1) - 1];
         pd.Level = level;
         pd.HP = (int)thisConfig["hp"].f;
         pd.MP = (int)thisConfig["mana"].f;

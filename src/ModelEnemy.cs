@@ -185,9 +185,7 @@ public class ModelEnemy {
 				newEnemyLvN.Dodge = enemyLvN ["dodge"].f;
 				newEnemyLvN.Break = enemyLvN ["break"].f;
 				newEnemyLvN.UnBreak = enemyLvN ["unbreak"].f;
-				// Requested levels carry no experience; only level 1 keeps the configured value, also
-				// when it is the level requested.
-				newEnemyLvN.EXP = lv == 1 ? newEnemyLv1.EXP : 0;
+				newEnemyLvN.EXP = (int)enemyLvN ["exp"].f;
 				newEnemyLvN.SpeedAttack = enemyLvN ["speed_attack"].f;
 				newEnemyLvN.SpeedWalk = enemyLvN ["speed_walk"].f;
 				newEnemyLvN.SpeedRun = enemyLvN ["speed_run"].f;
@@ -239,8 +237,7 @@ public class ModelEnemy {
 				newBoss.Dodge = bossLv["dodge"].f;
 				newBoss.Break = bossLv["break"].f;
 				newBoss.UnBreak = bossLv["unbreak"].f;
-				// Bosses loaded this way always get zero experience, even at level 1.
-				newBoss.EXP = 0;
+				newBoss.EXP = (int)bossLv["exp"].f;
 				newBoss.SpeedAttack = bossLv["speed_attack"].f;
 				newBoss.SpeedWalk = bossLv["speed_walk"].f;
 				newBoss.SpeedRun = bossLv["speed_run"].f;

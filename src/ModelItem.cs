@@ -153,7 +153,7 @@ public class ModelItem {
 		avatar.IsEquipped = avatarJSON["is_equipped"].b;
 		// The class string is upper-cased to match the enum names; an unknown value makes
 		// Enum.Parse throw.
-		avatar.CharClass = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), avatarJSON["character_class"].str.ToUpper());
+		avatar.CharClass = (CharacterClassType)Enum.Parse(typeof(CharacterClassType), avatarJSON["character_class"].str.ToUpperInvariant());
 		avatar.SellPrice = (int)avatarJSON["sell_price"].f;
 		avatar.SellCurrency = avatarJSON["sell_currency"].str;
 		foreach (JSONObject effect in avatarJSON["effects"].list) {

@@ -26,7 +26,7 @@ public class ModelOpponent
         Opponent.EXP = (int)opponentJSON["exp"].f;
         // Upper-cases the English class name to match CharacterClassType; Enum.Parse throws if no
         // member matches.
-        Opponent.ClassType = (CharacterClassType)System.Enum.Parse(typeof(CharacterClassType), opponentJSON["class_type"]["en"].str.ToUpper());
+        Opponent.ClassType = (CharacterClassType)System.Enum.Parse(typeof(CharacterClassType), opponentJSON["class_type"]["en"].str.ToUpperInvariant());
         // Must follow the EXP and ClassType assignments, since the level is derived from EXP.
         Opponent.Character.ReloadCurrentData(Opponent.ClassType, ModelCharacter.CalculateLevelFromEXP(Opponent.EXP));
         Opponent.Items.PopulateCharacterItems(opponentJSON["items"]);

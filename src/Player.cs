@@ -497,9 +497,9 @@ public class Player : Character
         {
             return;
         }
-        int before = ModelCharacter.CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP);
+        int before = ModelCharacter.CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP + Account.Instance.tmpEXP);
         Account.Instance.tmpEXP += exp * ModelEvent.EventMultipleExp;
-        if (ModelCharacter.CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP) > before)
+        if (ModelCharacter.CalculateLevelFromEXP(Account.Instance.CurrentCharacter.EXP + Account.Instance.tmpEXP) > before)
         {
             Account.Instance.CurrentCharacter.Character.ReloadCurrentPlayerData();
             m_CurrentHP = MaxHP;

@@ -114,10 +114,12 @@ public class MenuTests
         Run("click UI Root/DeleteForm/btn-cancel");
         Assert.NotNull(GameObject.Find("UI Root/btn-delete"));
 
-        // A guest has no password: any one deletes.
+        // A guest has no password: any one deletes; the emptied slot loses its avatar.
+        Assert.NotNull(GameObject.Find("Characters/Slot2/warrior(Clone)"));
         Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass any", "click UI Root/DeleteForm/btn-confirm");
         string screen = Screen();
         Assert.Equal("Ann", account.Characters.Single()["name"].str);
+        Assert.Null(GameObject.Find("Characters/Slot2/warrior(Clone)"));
         Assert.Contains("UI Root/Slots/characterBtn1: selected", screen);
         Assert.Contains("UI Root/Slots/characterBtn2/plus: sprite plus", screen);
         Run("click UI Root/btn-delete", "type UI Root/DeleteForm/input-pass any", "click UI Root/DeleteForm/btn-confirm");
@@ -173,7 +175,15 @@ public class MenuTests
         Assert.Equal("Hero", Account.Instance.CurrentCharacter.Name);
         Assert.Equal(Account.Instance.AuthenticationToken, PlayerPrefsX.GetString("token"));
 
+        // A refused choice keeps the stored login.
+        Start("Ann:witch:0");
+        Run("google g-2", "click UI Root/btn-google");
+        server.Accounts.Find(a => a.GoogleId == "g-2").GoogleId = null;
+        Assert.Contains("[alert] No such account", Run("click UI Root/ConflictForm/btn-server"));
+        Assert.Equal(Account.Instance.AuthenticationToken, PlayerPrefsX.GetString("token"));
+
         // Choosing "local" keeps this account and moves the Google id to it.
+        server.Accounts.Find(a => a.Characters.Exists(c => c["name"].str == "Hero")).GoogleId = "g-2";
         Start("Ann:witch:0");
         Run("google g-2", "click UI Root/btn-google", "click UI Root/ConflictForm/btn-local");
         Assert.Equal("Ann", Account.Instance.CurrentCharacter.Name);

@@ -17,22 +17,40 @@ public class ModelTests
     }
 
     [Fact]
-    public void LevelCountsPendingExpAndStopsAtTheLastThreshold()
+    public void LevelStopsAtTheLastThresholdAndPendingExpCountsForTheCurrentCharacterOnly()
     {
-        Assert.Equal(0, ModelCharacter.CalculateLevelFromEXP(80));
-        Account.Instance.tmpEXP = 30;
-        Assert.Equal(1, ModelCharacter.CalculateLevelFromEXP(80));
         Assert.Equal(2, ModelCharacter.CalculateLevelFromEXP(5000));
+        // Below the first threshold: level 0, with the first level's stats.
+        string level = "{'hp':H,'mana':1,'defend':1,'attack_damage':1,'dodge':0,'critical_rate':0,'critical_mult':1,'slide_speed':1,'break':0,'unbreak':0,'stop_move_distance':1,'stop_run_distance':1,'slide_distance':1,'speed_walk':1,'speed_run':1}";
+        ModelCharacter.AllCharacterConfigs = J("{'warrior':{'info':[" + level.Replace("H", "500") + "," + level.Replace("H", "600") + "]}}");
+        ModelCharacter ally = new ModelCharacter();
+        ally.ReloadCurrentData(CharacterClassType.WARRIOR, ModelCharacter.CalculateLevelFromEXP(80));
+        Assert.Equal(500, ally.CurrentConfig.HP);
+
+        Account.Instance.PopulateCharacterList(J("[" + Character(80) + "]"));
+        Account.Instance.CurrentCharacterIndex = 0;
+        Account.Instance.tmpEXP = 30;
+        Assert.Equal(0, ModelCharacter.CalculateLevelFromEXP(80));
+        Account.Instance.CurrentCharacter.Character.ReloadCurrentPlayerData();
+        Assert.Equal(1, Account.Instance.CurrentCharacter.Character.CurrentConfig.Level);
+    }
+
+    static string Character(int exp)
+    {
+        DateTime full = DateTime.UtcNow.AddSeconds(650);
+        return "{'id':'c1','name':'Ann','exp':" + exp + ",'class_type':{'en':'Warrior'},'energy_will_be_full_at':{'year':" + full.Year + ",'month':" + full.Month + ",'day':" + full.Day + ",'hour':" + full.Hour + ",'min':" + full.Minute + ",'sec':" + full.Second + "},"
+            + "'bonus_energy':0,'energy_turn_available':3,'rank':7,'rank_game_played':0,'rank_game_available':5,'item_slots':20,"
+            + "'skills':{'active':[],'passive':[]},'items':[],'avatars':[],'materials':[],'soul_stones':[],'character_scene_modes':[]}";
     }
 
     [Fact]
     public void CharacterListRefillsStaminaFromTheRefillTime()
     {
-        DateTime full = DateTime.UtcNow.AddSeconds(650);
-        string character = "{'id':'c1','name':'Ann','exp':120,'class_type':{'en':'Witch'},'energy_will_be_full_at':{'year':" + full.Year + ",'month':" + full.Month + ",'day':" + full.Day + ",'hour':" + full.Hour + ",'min':" + full.Minute + ",'sec':" + full.Second + "},"
-            + "'bonus_energy':0,'energy_turn_available':3,'rank':7,'rank_game_played':0,'rank_game_available':5,'item_slots':20,"
-            + "'skills':{'active':[],'passive':[]},'items':[],'avatars':[],'materials':[],'soul_stones':[],'character_scene_modes':[]}";
-        Account.Instance.PopulateCharacterList(J("[" + character + "]"));
+        // Also on a device whose culture upper-cases i to a dotted capital.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+        try { Account.Instance.PopulateCharacterList(J("[" + Character(120).Replace("Warrior", "Witch") + "]")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
         CharacterStruct cs = Account.Instance.AllCharactersInfo[0];
         Assert.Equal(CharacterClassType.WITCH, cs.ClassType);
@@ -97,10 +115,19 @@ public class ModelTests
         ModelEnemy.ReloadEnemyData();
         Assert.Equal(30, ModelEnemy.GetEnemyConfig("LazyImp", 3).HP);
 
-        // A specific reload drops the requested level's EXP.
+        // A specific reload keeps each level's EXP.
         ModelEnemy.ReloadSpecificEnemyData("LazyImp", 2);
-        Assert.Equal(0, ModelEnemy.GetEnemyConfig("LazyImp", 2).EXP);
+        Assert.Equal(7, ModelEnemy.GetEnemyConfig("LazyImp", 2).EXP);
         Assert.Equal(7, ModelEnemy.GetEnemyConfig("LazyImp", 1).EXP);
+    }
+
+    [Fact]
+    public void AlliesAreFilledOnlyByTheirOwnEntry()
+    {
+        ModelAlly.Instance.Allies.Clear();
+        ModelAlly.Instance.Allies.Add(new CharacterStruct { CharacterID = "a1", Name = "Kai", ClassType = CharacterClassType.WARRIOR });
+        ModelAlly.Instance.PopulateAllies(J("[{'id':'zz','name':'Stranger','exp':0}]"));
+        Assert.Equal("Kai", ModelAlly.Instance.Allies[0].Name);
     }
 
     [Fact]
