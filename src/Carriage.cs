@@ -76,6 +76,7 @@ public class Carriage : MonoBehaviour
     public void Revive()
     {
         m_IsDie = false;
+        m_Rigidbody.isKinematic = false;
         Messenger.Broadcast<CarriageState>("carriage state changer", CarriageState.Walk);
         m_CurrentHP = ModelScene.Scene.CarriageHP;
     }

@@ -27,16 +27,16 @@ public class CoopEnemyTrigger : MonoBehaviour
 					user.Break(obj.transform.position);
 				}
 			}
-			// The name format is "Slow <value>". The second token is parsed as a float, and it
-			// throws if the token is missing.
+			// The name format is "Slow <value>". The second token is parsed as a float with a decimal
+			// point, and it throws if the token is missing.
 			if(obj.name.StartsWith("Slow") && obj.CompareTag("PlayerSkill")){
 				string[] slow = obj.name.Split(' ');
-				StartCoroutine(StatusManagerSystem.Instance.Slow(user, float.Parse(slow[1]), 0.2f));
+				StartCoroutine(StatusManagerSystem.Instance.Slow(user, float.Parse(slow[1], System.Globalization.CultureInfo.InvariantCulture), 0.2f));
 			}
 			// Same format: "Stun <duration>".
 			if(obj.name.StartsWith("Stun") && obj.CompareTag("PlayerSkill")){
 				string[] stun = obj.name.Split(' ');
-				StartCoroutine(StatusManagerSystem.Instance.Stun(user, float.Parse(stun[1])));
+				StartCoroutine(StatusManagerSystem.Instance.Stun(user, float.Parse(stun[1], System.Globalization.CultureInfo.InvariantCulture)));
 			}
 			// Format "SummonPlayer <damage>", with damage as an integer.
 			if(obj.CompareTag("Weapon") && obj.name.StartsWith("SummonPlayer"))

@@ -333,7 +333,7 @@ public class CoopManager : MonoSingleton<CoopManager>
     {
         for (int i = 1; i < Global.m_Players.Count; i++)
         {
-            if (Global.m_Players[i].CState == CharState.Dead && Global.m_Players[i].CState == CharState.Attack)
+            if (Global.m_Players[i].CState == CharState.Dead || Global.m_Players[i].CState == CharState.Attack)
                 continue;
             
             float min = 7777;

@@ -208,7 +208,9 @@ public abstract class Enemy : Character {
 
     public override void ApplyAtkSpeed() {
         m_Animation["attack"].speed = AttackSpeed;
-        m_Animation["pre-atk"].speed = AttackSpeed;
+        if (m_Animation["pre-atk"] != null) {
+            m_Animation["pre-atk"].speed = AttackSpeed;
+        }
         m_Animation["post-atk"].speed = AttackSpeed;
     }
 

@@ -93,6 +93,7 @@ public class EnemyNavigator : MonoBehaviour {
         if (m_Navigator != null)
         {
             PoolManager.Despawn(m_Navigator.gameObject);
+            m_Navigator = null;
         }
 
         // A visible enemy that is disabled stops counting as visible.

@@ -19,11 +19,11 @@ public class EnemyTrigger : MonoBehaviour
         user.Break(obj.transform.position);
         if (obj.name.StartsWith("Slow"))
         {
-            StartCoroutine(StatusManagerSystem.Instance.Slow(user, float.Parse(obj.name.Split(' ')[1]), 0.2f));
+            StartCoroutine(StatusManagerSystem.Instance.Slow(user, float.Parse(obj.name.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture), 0.2f));
         }
         if (obj.name.StartsWith("Stun"))
         {
-            StartCoroutine(StatusManagerSystem.Instance.Stun(user, float.Parse(obj.name.Split(' ')[1])));
+            StartCoroutine(StatusManagerSystem.Instance.Stun(user, float.Parse(obj.name.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -228,7 +228,8 @@ public class ItemManager : MonoSingleton<ItemManager>
 		while(item.name != "ate-item" && item.activeSelf)
 		{
 			yield return new WaitForSeconds(TIME_ITEM_BLINK_DELAY);
-			if(item == null)
+			// An item no longer listed was eaten meanwhile, and may already be dropped again.
+			if(item == null || !ItemsList.Contains(item.transform))
 				break;
 			
 			if(GameScene.Instance.State == GameState.Running)
@@ -255,7 +256,7 @@ public class ItemManager : MonoSingleton<ItemManager>
 							
 		}
 		
-		if(item.name != "ate-item")
+		if(item.name != "ate-item" && ItemsList.Contains(item.transform))
 		{			
 			ItemsList.Remove(item.transform);			
 			PoolManager.Despawn(item);					

@@ -50,6 +50,9 @@ public class PlayerSkillController : MonoSingleton<PlayerSkillController>
 			if(m_System.m_CdTime[i] > 0){
 				m_DisableBtns[i].fillAmount = m_System.m_CdTime[i] / Account.Instance.CurrentCharacter.Skills.CharacterActiveSkills[Account.Instance.CurrentCharacter.Skills.EquippedSkillOrder[i]].SkillCooldown;
 				m_PreviousCD[i] = m_System.m_CdTime[i];
+				if(!m_DisableBtns[i].gameObject.activeSelf){
+					m_DisableBtns[i].gameObject.SetActive(true);
+				}
 			}else if(!m_Player.CheckSkillEnable(Account.Instance.CurrentCharacter.Skills.CharacterActiveSkills[Account.Instance.CurrentCharacter.Skills.EquippedSkillOrder[i]].MPCost)){
 				if(m_DisableBtns[i].fillAmount < 1){
 					m_DisableBtns[i].fillAmount = 1;

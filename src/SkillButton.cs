@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One of the stage's skill buttons; m_Index is its equipped slot. A click casts the skill, and a
-/// cast that started the cooldown shows the button's "Disable" overlay, which PlayerSkillController
-/// then fills and hides.
+/// One of the stage's skill buttons; m_Index is its equipped slot. A click casts the skill;
+/// PlayerSkillController shows, fills and hides the button's "Disable" overlay.
 /// </summary>
 public class SkillButton : MonoBehaviour
 {
@@ -13,11 +12,6 @@ public class SkillButton : MonoBehaviour
 
     void OnClick()
     {
-        PlayerSkillController controller = MonoSingleton<PlayerSkillController>.Instance;
-        controller.UseSkill(m_Index);
-        if (controller.m_System.m_CdTime[m_Index] > 0)
-        {
-            transform.FindChild("Disable").gameObject.SetActive(true);
-        }
+        MonoSingleton<PlayerSkillController>.Instance.UseSkill(m_Index);
     }
 }

@@ -52,10 +52,14 @@ public class WitchController : MonoBehaviour
     public void ActiveEffect()
     {
         // AtkOrder is expected to be 1..3. isTrigger true marks a free slot, and the search starts
-        // at the slot for this attack order, wrapping from 2 back to 0.
+        // at the slot for this attack order, wrapping from 2 back to 0; with all three balls in
+        // flight nothing is fired.
         var id = m_Player.AtkOrder - 1;
+        int busy = 0;
         while (!m_Triggers[id].isTrigger)
         {
+            if (++busy > 2)
+                return;
             id++;
             if (id > 2)
                 id = 0;

@@ -6,10 +6,10 @@ using Xunit;
 /// <summary>J17: the co-op boss cave, its allies, boss intro, minion waves, retargeting and finish.</summary>
 public class CoopTests
 {
-    /// <summary>A warrior in the boss cave, then the fight: the co-op stage once its first minion wave is out.</summary>
-    static GameServer Fight()
+    /// <summary>A hero (a warrior by default) in the boss cave, then the fight: the co-op stage once its first minion wave is out.</summary>
+    static GameServer Fight(string classKey = "warrior")
     {
-        GameServer server = StageTests.BootWithCharacter("warrior");
+        GameServer server = StageTests.BootWithCharacter(classKey);
         GameHost.Execute("go BossCave");
         GameHost.Execute("click UI Root/btn-fight");
         while (Global.m_Enemies.Count <= ModelBossStage.BossStage.BossCount) GameHost.Execute("wait 0.1");
@@ -115,6 +115,31 @@ public class CoopTests
         while (wave[1].CState != CharState.Dead) wave[1].ApplyDamage(100000);
         GameHost.Execute("wait 4");
         Assert.Equal(1 + ModelBossStage.BossStage.MaxEnemyCount, Global.m_Enemies.Count(e => e.CState != CharState.Dead));
+
+        // The new wave's minions, reused from the pool, each point their own arrow.
+        Assert.Contains(wave[0], Global.m_Enemies);
+        System.Reflection.FieldInfo field = typeof(EnemyNavigator).GetField("m_Navigator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Transform[] arrows = Global.m_Enemies.OfType<Enemy>().Where(e => !(e is Boss)).Select(e => (Transform)field.GetValue(e.Navigator)).ToArray();
+        Assert.All(arrows, arrow => Assert.True(arrow.gameObject.activeSelf));
+        Assert.Equal(arrows.Length, arrows.Distinct().Count());
+    }
+
+    [Fact]
+    public void FrostNovaSlowsAMinionWhateverTheDecimalSeparator()
+    {
+        Fight("witch");
+        foreach (Player ally in Global.m_Players.Skip(1)) ally.GetComponent<AIController>().enabled = false;
+        Character minion = Global.m_Enemies.First(e => !(e is Boss));
+        minion.m_Transform.position = Global.m_Players[0].CurrentPosition + Vector3.right;
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            GameHost.Execute("click UI Root/Skills/skill-2");
+            for (int i = 0; i < 100 && (minion.Status & StatusEffect.Slow) == 0; i++) GameHost.Execute("wait 0.02");
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0.5f, minion.SpeedFactor);
     }
 
     [Fact]

@@ -83,6 +83,10 @@ public class StageTests
         GameHost.Execute("wait 0.1");
         Assert.Equal(CharState.Idle, Hero.CState);
         Assert.Contains("UI Root/Skills/skill-2/Disable: sprite Active/witch/frost-nova-cd", GameHost.ScreenText());
+
+        // With all three orbs in flight a fourth swing fires none.
+        WitchController orbs = Hero.GetComponent<WitchController>();
+        Assert.True(System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 4; i++) orbs.ActiveEffect(); }).Wait(5000));
     }
 
     [Fact]
@@ -245,5 +249,20 @@ public class StageTests
         RewardSystem.Instance.Finish();
         GameHost.RunUntilIdle(0.1f);
         Assert.Equal(gold + ModelScene.Scene.RewardGold + ModelItemInGame.ItemIndicator["Gold"], server.Accounts[0].Gold);
+
+        // A pickup eaten and at once dropped again lasts its own time.
+        ItemManager.Instance.GenerateItemInArena(new Vector3(20, 0, 20), "Gold");
+        GameHost.Execute("wait 6");
+        Transform first = ItemManager.Instance.itemsList.Single(item => (item.localPosition - new Vector3(20, 0, 20)).magnitude < 5);
+        first.localPosition = Hero.CurrentPosition;
+        GameHost.Execute("wait 0.04");
+        ItemManager.Instance.GenerateItemInArena(new Vector3(20, 0, 20), "Gold");
+        for (int i = 0; i < 12; i++)
+        {
+            Hero.CurrentHP = Hero.MaxHP;
+            GameHost.Execute("wait 1");
+        }
+        Assert.Contains(first, ItemManager.Instance.itemsList);
+        Assert.True(first.gameObject.activeSelf);
     }
 }
