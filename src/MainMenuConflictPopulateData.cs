@@ -43,16 +43,8 @@ public class MainMenuConflictPopulateData : MonoBehaviour {
 		// On success the returned email and token are stored and login is reloaded so it uses the
 		// chosen account.
 		MonoSingleton<ServerHelper>.Instance.ChooseDataIfConflict(useData, Social.localUser.id, mOldUserID, delegate(JSONObject requestJSON, string error) {
-			//error
-			if (error != null) {
-				Messenger.Broadcast<string, System.Action>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE_CALLBACK, Localization.Get("Connection to server failed"), delegate {
-					RequestChooseData(useData);
-				});
-				return;
-			}
-			if (requestJSON["status"].str != "success") {
-				MonoSingleton<ServerHelper>.Instance.ForceStopRequesting = true;
-				Messenger.Broadcast<string>(Constants.NOTIFICATION_SHOW_ALERT_NOTICE, requestJSON["errors"].str);
+			// A connection failure offers the retry; a refusal shows the server's error.
+			if (ServerHelper.Failed(requestJSON, error, delegate { RequestChooseData(useData); })) {
 				return;
 			}
 			
