@@ -208,7 +208,7 @@ public class AIController : MonoBehaviour
 			m_AI.CurrentDirection = (TargetPos - m_AI.CurrentPosition).normalized;
 			m_AI.SetState(CharState.Attack);
 			if(m_AI.AState == AtkState.NotAtk){
-				// Past the fourth step in the combo, the AI goes to the finishing PostAtk state
+				// Past the third step in the combo, the AI goes to the finishing PostAtk state
 				// instead of another attack.
 				if(m_AI.AtkOrder > 3){
 					m_AI.SetAttackState(AtkState.PostAtk);

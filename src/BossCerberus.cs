@@ -42,7 +42,7 @@ public class BossCerberus : Boss
 
 	protected override void ControlMove()
 	{
-		// Using if else-if because the exclusive condition
+		// Using if else-if because the conditions exclude each other
 		if ((TargetPosition - CurrentPosition).sqrMagnitude > 10)
 		{
 			if (CState == CharState.Walk)

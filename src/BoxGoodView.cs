@@ -51,7 +51,8 @@ public class BoxGoodView : MonoBehaviour {
             // Each star above one adds 10%: main_indicator 140 at 3 stars gives 140 × 1.2 = 168.
             float rewardValue = goodJSON["main_indicator"].f * (1 + (star-1)*0.1f ) ;
             float equippedValue = 0f;
-            // Item types other than these five, and an empty slot, compare against 0.
+            // Item types other than these five, and an empty amulet, helmet or shoes slot, compare
+            // against 0.
             switch( pType ) {
             case "weapon":
                 equippedValue = Account.Instance.CurrentCharacter.Items.CharacterWeaponEquipped.GetItemValue();

@@ -104,7 +104,7 @@ public abstract class Mob : Enemy
     }
 
     /// <summary>
-    /// Swings at a target within Range and half the field of view; once the swing is over and the
+    /// Swings at a target within Reach and under 90° off its facing; once the swing is over and the
     /// target is gone, goes back to what it did before.
     /// </summary>
     public override void CheckAttackState()

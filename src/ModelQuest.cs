@@ -50,8 +50,7 @@ public static class ModelQuest {
 					q.Progress = (int)quest ["progress"].f;
 					q.tempProgress = 0;
 
-					// Written back because Quest is copied on read; without this the change would
-					// be lost if Quest is a struct.
+					// Written back because Quest is a struct, so the list hands out a copy.
 					Quests [i] = q;
 				}
 			}

@@ -105,7 +105,7 @@ public class PlayerData
     public int Level;                  //Level of player
     public int MinEXP;                  //Recently min exp
     public int MaxEXP;                  //Max exp to next Level
-    public int HP;                      //Current HP
+    public int HP;                      //Max HP of player
     public int MP;                      //Max MP of player
     public int Def;
     public int AttackDamage;

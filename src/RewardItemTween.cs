@@ -52,7 +52,6 @@ public class RewardItemTween : MonoBehaviour {
 
 		// Wait for camera tween finish and reset the camera position (something weird after the tween)
 		yield return new WaitForSeconds( m_CamTween.duration );
-		// Puts the camera back to its origin once the tween has run.
 		m_Cam.localPosition = Vector3.zero;
 	}
 }
