@@ -89,9 +89,9 @@ public class Account
 
             double timeDiff = (cs.RefillTime - DateTime.UtcNow.AddSeconds(TimeDiff)).TotalSeconds;
             // RefillTime and EXP must be set first. Stamina is the cap minus the points still
-            // refilling. For example, with an interval of 300 s and 650 s left, 650/300 = 2, plus
-            // 1, leaves it 3 short of the cap.
-            cs.Stamina = Constants.ENERGY_BASE + ModelCharacter.CalculateLevelFromEXP((float)cs.EXP) * 2 
+            // refilling. For example, with the 600 s interval and 650 s left, 650/600 = 1, plus
+            // 1, leaves it 2 short of the cap.
+            cs.Stamina = Constants.ENERGY_BASE + ModelCharacter.CalculateLevelFromEXP(cs.EXP) * 2 
                 - (timeDiff > 0 ? (int)(timeDiff / Constants.ENERGY_INTERVAL) + 1 : 0);
 			
             cs.AvailableBuyStamina = (int)obj["energy_turn_available"].f;

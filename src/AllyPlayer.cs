@@ -47,9 +47,9 @@ public class AllyPlayer : Player {
                                                         	m_HealthBar.transform.localPosition.y + 3,
                                                         	m_HealthBar.transform.localPosition.z);
         
-		AllyNameTag npc = (PoolManager.Spawn("AllyNameTag")).GetComponent<AllyNameTag>();
-		npc.SetName(m_HeadPos, ModelAlly.Instance.Allies[m_OrderIndex].Name);
-		npc.SetParent(MonoSingleton<DamageLabelSystem>.Instance.m_Container);
+		AllyNameTag nameTag = (PoolManager.Spawn("AllyNameTag")).GetComponent<AllyNameTag>();
+		nameTag.SetName(m_HeadPos, ModelAlly.Instance.Allies[m_OrderIndex].Name);
+		nameTag.SetParent(MonoSingleton<DamageLabelSystem>.Instance.m_Container);
 	}
 	
 	public override int CalculateDamage()
@@ -81,18 +81,18 @@ public class AllyPlayer : Player {
 	}
 	
     /// <summary>
-    /// Positive factor is a heal, negative is damage and zero shows a miss label.
+    /// A positive amount is a heal, negative is damage and zero shows a miss label.
     /// </summary>
-    public override void HPChange(int factor)
+    public override void HPChange(int amount)
     {
 		UpdateHpBar();
         
-		if (factor < 0)
-        	MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ff0000]" + -factor + "[-]", transform.position, 1);
-		else if (factor == 0)
+		if (amount < 0)
+        	MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ff0000]" + -amount + "[-]", transform.position, 1);
+		else if (amount == 0)
 			MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]miss[-]", m_Transform.localPosition, 1);
 		else
-			MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]+" + factor + "[-]", m_Transform.localPosition, 1);
+			MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]+" + amount + "[-]", m_Transform.localPosition, 1);
     }
 
 	public override void UpdateHpBar()

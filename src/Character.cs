@@ -183,7 +183,7 @@ public abstract class Character : MonoBehaviour
 
     public virtual void ApplyAtkSpeed() { }
     public virtual void ApplyDamage(int damage) { }
-    public virtual void HPChange(int factor) { }
+    public virtual void HPChange(int amount) { }
     public virtual void UpdateHpBar() { }
     protected virtual void UpdateMpBar() { }
     public virtual void Attack() { }

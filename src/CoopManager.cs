@@ -135,16 +135,16 @@ public class CoopManager : MonoSingleton<CoopManager>
             totalBossHP += _boss.GetSetting().HP;
             
             Global.m_Enemies.Add(_boss);
-            GameObject myBar = Resources.Load("Prefabs/UI/BossAvatar") as GameObject;
+            GameObject barPrefab = Resources.Load("Prefabs/UI/BossAvatar") as GameObject;
 
             var newHBar =
                 NGUITools
-                    .AddChild(MonoSingleton<GameScene>.Instance.m_BarAnchor, myBar)
+                    .AddChild(MonoSingleton<GameScene>.Instance.m_BarAnchor, barPrefab)
                     .GetComponent<BossHpBar>();
             
             newHBar.SetBoss(bossName);
             bossHp[i] = newHBar.transform;
-            bossHp[i].localPosition = myBar.transform.localPosition;
+            bossHp[i].localPosition = barPrefab.transform.localPosition;
             
             _boss.HealthBar = newHBar;
             MonoSingleton<GameScene>.Instance.m_CurNumberEnemy++;
@@ -383,10 +383,10 @@ public class CoopManager : MonoSingleton<CoopManager>
                     }
                 }
 
-                Enemy _boss = Global.m_Enemies[i] as Enemy;
+                Enemy enemy = Global.m_Enemies[i] as Enemy;
                 
-                _boss.m_Target = Global.m_Players[minID].gameObject;
-                _boss.SetTarget(Global.m_Players[minID]);
+                enemy.m_Target = Global.m_Players[minID].gameObject;
+                enemy.SetTarget(Global.m_Players[minID]);
             }
         }
     }

@@ -276,27 +276,27 @@ public abstract class Enemy : Character {
     }
 
     /// <summary>
-    /// Negative factor is damage (gold when the player crit, and drained back to the player),
+    /// A negative amount is damage (gold when the player crit, and drained back to the player),
     /// positive a heal, zero a miss.
     /// </summary>
-    public override void HPChange(int factor)
+    public override void HPChange(int amount)
     {
         UpdateHpBar();
-        if (factor < 0)
+        if (amount < 0)
         {
             if (PlayerComp.m_IsCrit)
             {
-                MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ffd700]" + -factor + "[-]", CurrentPosition, 1.25f);
+                MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ffd700]" + -amount + "[-]", CurrentPosition, 1.25f);
             }
             else
             {
-                MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel(string.Empty + -factor, CurrentPosition, 1f);
+                MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel(string.Empty + -amount, CurrentPosition, 1f);
             }
-            PlayerComp.Drain(-factor);
+            PlayerComp.Drain(-amount);
         }
-        else if (factor > 0)
+        else if (amount > 0)
         {
-            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[33ff00]+" + factor + "[-]", CurrentPosition, 1f);
+            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[33ff00]+" + amount + "[-]", CurrentPosition, 1f);
         }
         else
         {
@@ -391,8 +391,7 @@ public abstract class Enemy : Character {
     }
 
     /// <summary>
-    /// Swaps the single-player trigger for the co-op one; must run before the old trigger is relied
-    /// on.
+    /// Swaps the single-player trigger for the co-op one.
     /// </summary>
     public virtual void SetCoopComponent()
     {

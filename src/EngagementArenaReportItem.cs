@@ -13,18 +13,18 @@ public class EngagementArenaReportItem : MonoBehaviour {
         // The ID is kept for the info request sent on click.
         m_ID = ars.OpponentID;
 
-        UILabel reportString = transform.FindChild("lb").GetComponent<UILabel>();
+        UILabel reportLabel = transform.FindChild("lb").GetComponent<UILabel>();
         if(!ars.isAttacked && ars.isWon)
         {
-            reportString.text = string.Format(Localization.Get("Attack Win") , ars.OpponentName , ars.PlayerRank);
+            reportLabel.text = string.Format(Localization.Get("Attack Win") , ars.OpponentName , ars.PlayerRank);
         }
         if(!ars.isAttacked && !ars.isWon)
         {
-            reportString.text = string.Format(Localization.Get("Attack Lose") , ars.OpponentName);
+            reportLabel.text = string.Format(Localization.Get("Attack Lose") , ars.OpponentName);
         }
         if(ars.isAttacked && ars.isWon)
         {
-            reportString.text = string.Format(Localization.Get("Defend Win") , ars.OpponentName);
+            reportLabel.text = string.Format(Localization.Get("Defend Win") , ars.OpponentName);
         }
         if(ars.isAttacked && !ars.isWon)
         {
@@ -36,7 +36,7 @@ public class EngagementArenaReportItem : MonoBehaviour {
                 revengeBtn.GetComponent<EngagementRevengeBtn> ().OpponentID = ars.OpponentID;
                 revengeBtn.GetComponent<EngagementRevengeBtn> ().OpponentRank = ars.OpponentRank;
             }
-            reportString.text = string.Format(Localization.Get("Defend Lose") , ars.OpponentName , ars.PlayerRank);
+            reportLabel.text = string.Format(Localization.Get("Defend Lose") , ars.OpponentName , ars.PlayerRank);
         }
     }
 
@@ -73,7 +73,7 @@ public class EngagementArenaReportItem : MonoBehaviour {
             {
                 if(!MonoSingleton<PlayerCheckInfoRoot>.isInstanced)
                 {
-                    GameObject info = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/UI/RootInfoView", typeof(GameObject)));
+                    GameObject.Instantiate(Resources.Load("Prefabs/UI/RootInfoView", typeof(GameObject)));
                 }
                 ModelOpponent.Instance.PopulateOpponent(requestJSON["character"]);
                 MonoSingleton<PlayerCheckInfoRoot>.Instance.Enable();

@@ -56,8 +56,8 @@ internal class EngagementBuyAttackTurnBtn : MonoBehaviour {
                 newChar.ArenaGameAvailable++;
                 Account.Instance.CurrentCharacter = newChar;
                 MonoSingleton<EngagementScene>.Instance.RefreshAttackTurnAndRank();
-                // The local gem balance drops by 2, then the money labels refresh.
-                Account.Instance.Gem = Account.Instance.Gem-2;
+                // The local gem balance drops by the price, then the money labels refresh.
+                Account.Instance.Gem = Account.Instance.Gem-Constants.PRICE_ENGAGEMENT_BUY_ATTACK_TURN;
                 Messenger.Broadcast(Constants.NOTIFICATION_REFRESH_MONEY_STAT);
                 
                 /*QUEST TRIGGER*/

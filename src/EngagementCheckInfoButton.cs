@@ -39,7 +39,7 @@ public class EngagementCheckInfoButton : MonoBehaviour {
             {
                 if(!MonoSingleton<PlayerCheckInfoRoot>.isInstanced)
                 {
-                    GameObject info = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/UI/RootInfoView", typeof(GameObject)));
+                    GameObject.Instantiate(Resources.Load("Prefabs/UI/RootInfoView", typeof(GameObject)));
                 }
                 ModelOpponent.Instance.PopulateOpponent(requestJSON["character"]);
                 MonoSingleton<PlayerCheckInfoRoot>.Instance.Enable();

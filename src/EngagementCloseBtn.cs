@@ -7,6 +7,6 @@ internal class EngagementCloseBtn : MonoBehaviour {
     /// </summary>
     void OnClick()
     {
-        (transform.parent.gameObject).SetActive(false);
+        transform.parent.gameObject.SetActive(false);
     }
 }

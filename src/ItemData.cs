@@ -19,9 +19,9 @@ public class Item
     {
     }
 
-    public Item(string pID, ItemType pWd)
+    public Item(string pID, ItemType pData)
     {
-        data = pWd;
+        data = pData;
         ID = pID;
     }
 

@@ -72,7 +72,6 @@ public class ItemManager : MonoSingleton<ItemManager>
 		if (itemName != string.Empty) {
 
             Transform item = PoolManager.Spawn(itemName.ToLower()).transform;
-            item.name = item.name;
             item.localPosition = itemPos;
             item.tag = "Item";
             StartCoroutine(Drop(item));
@@ -116,7 +115,6 @@ public class ItemManager : MonoSingleton<ItemManager>
 
             // An empty itemName reaches Spawn here when the roll matches no bucket.
             Transform item = PoolManager.Spawn(itemName.ToLower()).transform;
-            item.name = item.name;
             item.localPosition = itemPos;
             item.tag = "Item";
             StartCoroutine(Drop(item));

@@ -27,8 +27,7 @@ public class LoadingScene : MonoSingleton<LoadingScene> {
 		if (!oneTime) {
 			oneTime = true;
 			// Picks one tip at random from the "~"-separated localized list.
-			int nextIndex = rnd.Next(m_Tips.Length);
-			m_lbTip.text = "Tip: " + m_Tips [nextIndex];
+			m_lbTip.text = "Tip: " + m_Tips [rnd.Next(m_Tips.Length)];
 
 			StartCoroutine (Load());
 		} else {

@@ -166,7 +166,7 @@ public class ModelBossStage
     /// This relies on stage orders running 1..N with no gaps. With 10 stages, only order 10 counts
     /// as the last.
     /// </summary>
-    public static bool IsMaxBossState()
+    public static bool IsMaxBossStage()
     {
         return BossStage.Order == AllBossStageConfig.list.Count;
     }

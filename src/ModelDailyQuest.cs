@@ -39,23 +39,23 @@ public static class ModelDailyQuest
     public static void PopulateDailyQuests(JSONObject dailyJSON)
     {
         DailyQuests.Clear();
-        foreach (var i in dailyJSON.list)
+        foreach (var questJSON in dailyJSON.list)
         {
             DailyQuest q;
             q = new DailyQuest();
-            q.ID = i["id"].str;
+            q.ID = questJSON["id"].str;
             // Spaces are stripped before parsing, and a state with no matching enum member throws.
-            q.State = (DailyQuestState)Enum.Parse(typeof(DailyQuestState), i["state"].str.Replace(" ", string.Empty));
+            q.State = (DailyQuestState)Enum.Parse(typeof(DailyQuestState), questJSON["state"].str.Replace(" ", string.Empty));
             // Text is keyed by whatever Localization returns for "lang".
-            q.Name = i["name"][Localization.Get("lang")].str;
-            q.Description = i["description"][Localization.Get("lang")].str;
-            q.Unit = (int)i["unit"].f;
-            q.Reward = (int)i["reward"].f;
-            q.RewardUnit = i["reward_unit"].str;
-            q.Target = i["target"].str;
+            q.Name = questJSON["name"][Localization.Get("lang")].str;
+            q.Description = questJSON["description"][Localization.Get("lang")].str;
+            q.Unit = (int)questJSON["unit"].f;
+            q.Reward = (int)questJSON["reward"].f;
+            q.RewardUnit = questJSON["reward_unit"].str;
+            q.Target = questJSON["target"].str;
             // Assigned last, because the setter reads State and Unit. Setting it earlier would
             // skip the completion check.
-            q.Progress = (int)i["progress"].f;
+            q.Progress = (int)questJSON["progress"].f;
 
             DailyQuests.Add(q);
         }

@@ -35,8 +35,7 @@ public class ModelEvent {
 
 		// Assumes event_shop is present; Add throws if two entries share an id.
 		foreach (JSONObject eventItem in eventJSON["event_shop"].list) {
-			SaleOffValue value = new SaleOffValue(eventItem["x1_factor"].f, eventItem["x10_factor"].f);
-			EventShop.Add(eventItem["id"].str, value);
+			EventShop.Add(eventItem["id"].str, new SaleOffValue(eventItem["x1_factor"].f, eventItem["x10_factor"].f));
 		}
 	}
 }

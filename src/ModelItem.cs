@@ -66,8 +66,8 @@ public class ModelItem {
 			switch (itemT.Type) {
 			case "weapon":
 				itemT.Damage = (int)item ["damage"].f;
-				itemT.Speed = (float)item ["attack_speed"].f;
-				itemT.Range = (float)item ["weapon_range"].f;
+				itemT.Speed = item ["attack_speed"].f;
+				itemT.Range = item ["weapon_range"].f;
 
 				WeaponType.Add (itemT);
 				break;

@@ -435,15 +435,15 @@ public class Player : Character
         }
     }
 
-    public override void HPChange(int factor)
+    public override void HPChange(int amount)
     {
         UpdateHpBar();
-        if (factor < 0)
-            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ff0000]" + -factor + "[-]", CurrentPosition, 1);
-        else if (factor == 0)
+        if (amount < 0)
+            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[ff0000]" + -amount + "[-]", CurrentPosition, 1);
+        else if (amount == 0)
             MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]miss[-]", CurrentPosition, 1);
         else
-            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]+" + factor + "[-]", CurrentPosition, 1);
+            MonoSingleton<DamageLabelSystem>.Instance.GenerateLabel("[7fff00]+" + amount + "[-]", CurrentPosition, 1);
     }
 
     public override void UpdateHpBar()

@@ -13,9 +13,9 @@ public class PlayerController : MonoBehaviour
 	private float m_Angle;
 	
 	private float m_FirstAtkDuration;
-	private float FIRST_ATK_DURATION;
+	private float m_FirstStepDuration;
 	private int m_CurrentAtkOrder;
-	private int m_CurClick; // -1: none ; 0: single click ; 1 : double click ; 2 : hold
+	private int m_CurClick; // -1: none ; 0: single click ; 1 : slide ; 2 : hold
 	private bool m_IsAttacked;
 	/// <summary>
 	/// Squared distance. It is compared with sqrMagnitude.
@@ -34,7 +34,7 @@ public class PlayerController : MonoBehaviour
 		
 		// Time of the first combo step: pre-attack plus attack clip length, divided by the attack
 		// clip's speed.
-		FIRST_ATK_DURATION = (m_Player.m_Animation["pre-atk-1"].length + m_Player.m_Animation["attack-1"].length) / m_Player.m_Animation["attack-1"].speed;
+		m_FirstStepDuration = (m_Player.m_Animation["pre-atk-1"].length + m_Player.m_Animation["attack-1"].length) / m_Player.m_Animation["attack-1"].speed;
 	}
 	
 	private void Update()

@@ -19,8 +19,8 @@ public class QuestPanel : MonoBehaviour {
 
 	void Awake() {
 		// Attach to reward callback
-		Messenger.AddListener<string, int, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_TREASURE, DisplayClaimReward1 );
-		Messenger.AddListener<MiscItem, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_MISC, DisplayClaimReward2 );
+		Messenger.AddListener<string, int, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_TREASURE, DisplayClaimTreasure );
+		Messenger.AddListener<MiscItem, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_MISC, DisplayClaimMisc );
 
 		foreach( Quest q in ModelQuest.Quests ) {
         	// Only quests in progress or completed are listed; daily quests are listed when
@@ -35,10 +35,10 @@ public class QuestPanel : MonoBehaviour {
 
 		foreach( DailyQuest dq in ModelDailyQuest.DailyQuests ) {
 			if (dq.State == DailyQuestState.Initial || dq.State == DailyQuestState.Completed) {
-				GameObject qd_go1 = NGUITools.AddChild( m_Parent, m_Prefab );
-				qd_go1.GetComponent<QuestItem>().PopulateDailyQuestItem( dq );
+				GameObject dq_go = NGUITools.AddChild( m_Parent, m_Prefab );
+				dq_go.GetComponent<QuestItem>().PopulateDailyQuestItem( dq );
 
-                m_DailyQuests.Add(qd_go1);
+                m_DailyQuests.Add(dq_go);
 			}
 		}
 
@@ -55,11 +55,11 @@ public class QuestPanel : MonoBehaviour {
 	}
 
     void OnDestroy() {
-		Messenger.RemoveListener<string, int, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_TREASURE, DisplayClaimReward1 );
-		Messenger.RemoveListener<MiscItem, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_MISC, DisplayClaimReward2 );
+		Messenger.RemoveListener<string, int, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_TREASURE, DisplayClaimTreasure );
+		Messenger.RemoveListener<MiscItem, GameObject>( Constants.NOTIFICATION_QUEST_CLAIM_MISC, DisplayClaimMisc );
     }
 
-	private void DisplayClaimReward1( string currency, int value, GameObject qItem ) {
+	private void DisplayClaimTreasure( string currency, int value, GameObject qItem ) {
 		m_ClaimObject.gameObject.SetActive( true );
 		m_ClaimObject.DisplayTreasure( currency, value );
 
@@ -70,7 +70,7 @@ public class QuestPanel : MonoBehaviour {
 			m_DailyQuests.Remove( qItem );
 	}
 
-	private void DisplayClaimReward2( MiscItem misc, GameObject qItem ) {
+	private void DisplayClaimMisc( MiscItem misc, GameObject qItem ) {
 		m_ClaimObject.gameObject.SetActive( true );
 		m_ClaimObject.DisplayMisc( misc );
 		

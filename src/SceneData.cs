@@ -92,9 +92,7 @@ public class SceneData
             return null;
         }
         
-        WaveData _wave = WaveInfo[m_CurrentWave];
-        
-        return _wave;
+        return WaveInfo[m_CurrentWave];
     }
 
     public bool IsFinalWave()
